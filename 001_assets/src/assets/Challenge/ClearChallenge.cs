@@ -1,0 +1,41 @@
+using UnityEngine;
+
+public class ClearChallenge : Challenge
+{
+	public ClearChallenge(GameSaveData.NumericData data, int idx)
+		: base(data, idx)
+	{
+		string text = ((data.type == 14) ? "seconds" : "words");
+		AddRobDescription(new Rect(back.x, back.y + back.height * 0.225f, back.width, back.height * 0.2f), data.description);
+		AddNumberWithDescriptor(back.y + back.height * 0.4f, data.goal, text, GetWordWidth(text));
+	}
+
+	public ClearChallenge(GameSaveData.ChallengeData data, int idx)
+		: base(data, idx)
+	{
+		switch (data.type)
+		{
+		case 16:
+		{
+			float num = back.width * 0.35f;
+			float num2 = back.width * 0.35f * 1.0622407f;
+			ui.Add(new Image(new Rect(back.x + back.width * 0.625f, back.y + (back.height * 0.85f - num2) * 0.5f, num, num2), Boost.chil.icon));
+			AddRobDescription(new Rect(back.x + back.width * 0.05f, back.y + back.height * 0.3f, back.width * 0.55f, back.height * 0.1f), data.description, Boost.chil.colidx);
+			AddPoeDescription(new Rect(back.x + back.width * 0.05f, back.y + back.height * 0.4f, back.width * 0.55f, back.height * 0.1f), "Chill Out", Boost.chil.colidx);
+			break;
+		}
+		case 17:
+			AddRobDescription(new Rect(back.x + back.width * 0.1f, back.y + back.height * 0.225f, back.width * 0.8f, back.height * 0.225f), data.description);
+			ui.Add(new PoeText(new Rect(back.x + back.width * 0.1f, back.y + back.height * 0.45f, back.width * 0.8f, Fonts.poeheight * 0.6f), "Red", 0.6f, 17));
+			break;
+		case 18:
+			AddRobDescription(new Rect(back.x + back.width * 0.1f, back.y + back.height * 0.225f, back.width * 0.8f, back.height * 0.225f), data.description);
+			ui.Add(new PoeText(new Rect(back.x + back.width * 0.1f, back.y + back.height * 0.45f, back.width * 0.8f, Fonts.poeheight * 0.6f), "Yellow", 0.6f, 7));
+			break;
+		case 19:
+			AddRobDescription(new Rect(back.x + back.width * 0.1f, back.y + back.height * 0.225f, back.width * 0.8f, back.height * 0.225f), data.description);
+			ui.Add(new PoeText(new Rect(back.x + back.width * 0.1f, back.y + back.height * 0.45f, back.width * 0.8f, Fonts.poeheight * 0.6f), "Green", 0.6f, 4));
+			break;
+		}
+	}
+}

@@ -1,0 +1,54 @@
+using UnityEngine;
+
+public class UseChallenge : Challenge
+{
+	public UseChallenge(GameSaveData.ChallengeData data, int idx, int id2)
+		: base(data, idx, id2)
+	{
+		Boost budd = Boost.budd;
+		float num = back.width * 0.35f;
+		float num2 = back.width * 0.35f * 1.0622407f;
+		ui.Add(new Image(new Rect(back.x + back.width * 0.625f, back.y + (back.height * 0.85f - num2) * 0.5f, num, num2), budd.icon));
+		AddPoeDescription(new Rect(back.x + back.width * 0.05f, back.y + back.height * 0.3f, back.width * 0.55f, back.height * 0.2f), budd.title.Replace(" ", "\n"), budd.colidx);
+	}
+
+	public UseChallenge(GameSaveData.ChallengeData data, int idx)
+		: base(data, idx)
+	{
+		Boost boost;
+		switch (data.type)
+		{
+		case 20:
+		case 23:
+			boost = Boost.budd;
+			break;
+		case 21:
+		case 25:
+			boost = Boost.chil;
+			break;
+		default:
+			boost = Boost.skip;
+			break;
+		}
+		float num = back.width * 0.35f;
+		float num2 = back.width * 0.35f * 1.0622407f;
+		ui.Add(new Image(new Rect(back.x + back.width * 0.625f, back.y + (back.height * 0.85f - num2) * 0.5f, num, num2), boost.icon));
+		switch (data.type)
+		{
+		case 20:
+		case 21:
+		case 22:
+			AddPoeDescription(new Rect(back.x + back.width * 0.05f, back.y + back.height * 0.3f, back.width * 0.55f, back.height * 0.2f), boost.title, boost.colidx);
+			break;
+		case 23:
+			AddPoeDescription(new Rect(back.x + back.width * 0.05f, back.y + back.height * 0.2f, back.width * 0.55f, back.height * 0.2f), boost.title, boost.colidx);
+			AddRobDescription(new Rect(back.x + back.width * 0.05f, back.y + back.height * 0.3f, back.width * 0.55f, back.height * 0.35f), data.description, boost.colidx);
+			break;
+		default:
+			AddPoeDescription(new Rect(back.x + back.width * 0.05f, back.y + back.height * 0.2f, back.width * 0.55f, Fonts.poeheight * (float)Fonts.MULTI.CHPOE), boost.title, boost.colidx);
+			AddRobDescription(new Rect(back.x + back.width * 0.05f, back.y + back.height * 0.2f + Fonts.poeheight * (float)Fonts.MULTI.CHPOE, back.width * 0.55f, back.height * 0.1f), data.description, boost.colidx);
+			ui.Add(new PoeText(new Rect(back.x + back.width * 0.05f, back.y + back.height * 0.3f + Fonts.poeheight * (float)Fonts.MULTI.CHPOE, back.width * 0.55f, Fonts.poeheight * 0.6f), "Red", 0.6f, 17));
+			break;
+		}
+	}
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+using System.IO;
+using ProtoBuf;
+
+public static class ProtoLoader {
+
+    static GameDataSerializer m_serializer = new GameDataSerializer();
+    
+    public static T loadObjectFromResources<T> (string resourcePath){
+        TextAsset asset = (TextAsset) Resources.Load (resourcePath , typeof(TextAsset));
+        if (asset == null) return default(T);
+
+        T obj = default(T);
+        using (MemoryStream stream = new MemoryStream(asset.bytes))
+        {
+            obj = (T) m_serializer.Deserialize(stream, null, typeof(T));
+        }
+        return obj;
+    }
+}
