@@ -342,6 +342,7 @@ public static class Fonts
 		return rr;
 	}
 
+	public static class MC { public const int GAME_SCORE = 6, LIST_LIGHTENED = 3; }
 	public static class MULTI
 	{
 		public const float POPTIT = 0.7f;

@@ -49,10 +49,10 @@ public static partial class DOW {
         }
       }
 
-      if (Connectivity.status == Connectivity.CNX_STATUS.CONNECTED) {
+      if (Connectivity.status == Connectivity.STATUS.ONLINE) {
         base.Draw(this.alpha);
         this.text_connected.Draw(this.alpha);
-      } else if (Connectivity.status == Connectivity.CNX_STATUS.DISCONNECTED) {
+      } else if (Connectivity.status == Connectivity.STATUS.OFFLINE) {
         this.off.Draw(this.alpha);
         this.text_disconnected.Draw(this.alpha);
       }

@@ -46,6 +46,7 @@ public class Shop : Overlay
 	private static Confirmation home;
 	
 	public static int isfrom;
+	public static class FROM { public const int FINISHED = 8; }
 	
 	private static bool ready = false;
 	

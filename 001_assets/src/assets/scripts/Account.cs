@@ -291,8 +291,8 @@ public static class Account
         Account._buddies = hashtable.TryToGetInt("buddies");
         Account._chills = hashtable.TryToGetInt("chills");
         Account._skips = hashtable.TryToGetInt("skips");
-        Account._rated = hashtable.ContainsKey("rated");
-        Account._hasdoubler = hashtable.ContainsKey("hasdoubler");
+        Account._rated = hashtable.TryToGetInt("rated") == 1;
+        Account._hasdoubler = hashtable.TryToGetInt("hasdoubler") == 1;
         Account._easyidx = hashtable.TryToGetInt("easyidx");
         Account._medmidx = hashtable.TryToGetInt("medmidx");
         Account._hardidx = hashtable.TryToGetInt("hardidx");
@@ -333,8 +333,8 @@ public static class Account
         Account._buddies = SecurePlayerPrefs.GetIntForAccount("buddies");
         Account._skips = SecurePlayerPrefs.GetIntForAccount("skips");
         Account._chills = SecurePlayerPrefs.GetIntForAccount("chills");
-        Account._rated = SecurePlayerPrefs.HasKey("rated");
-        Account._hasdoubler = SecurePlayerPrefs.HasKey("hasdoubler");
+        Account._rated = SecurePlayerPrefs.GetIntForAccount("rated") == 1;
+        Account._hasdoubler = SecurePlayerPrefs.GetIntForAccount("hasdoubler") == 1;
         Account._firstday = SecurePlayerPrefs.GetString("firstday", DateTime.Now.Date.ToString());
         Account._lastrefresh = SecurePlayerPrefs.GetString("lastrefresh", null);
         Account._easyidx = SecurePlayerPrefs.GetIntForAccount("easyidx");

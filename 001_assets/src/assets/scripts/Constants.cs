@@ -92,6 +92,8 @@ public static class Images {
 public static class Const {
 	//------------ NON-CLASS CONSTANTS ------------
 	public const string BLANK = "";
+	public const int teal = 29, orange = 20, highlighted = 24, blue = 19, center = teal;
+	public const string instr = "", insb = "";
 	
 	//------------ SCENE STATES (Must be here to bypass initializer) ------------
 	public const int GAME = 8;

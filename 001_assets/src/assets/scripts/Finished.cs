@@ -364,8 +364,8 @@ public class Finished : Overlay
 	}
 	
 	public static void Open(int _score, List<string> _words, string[] _allwords, string bonus, bool _gotbonus,
-		bool _fromgameover, int boardscleared, bool skipped, string longest, string statsidx, bool _bonusboard,
-		int[] boardscores, string[] allbonuswords, bool[] gotbonuses, int casualsize)
+		bool _fromgameover, int boardscleared, bool skipped, string longest, string statsidx, bool _bonusboard = false,
+		int[] boardscores = null, string[] allbonuswords = null, bool[] gotbonuses = null, int casualsize = 0)
 	{
 		instance.gameObject.SetActive(true);
 		instance.pcallout = 0;

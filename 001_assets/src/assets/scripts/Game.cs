@@ -594,7 +594,7 @@ public class Game : MonoBehaviour {
 				
 				if(freezetime < 0) {
 					foreach(Challenge c in Challenges.current)
-						if(!c.completed && c.data.type == (int) Challenges.TYPES.FREEZE)
+						if(!c.completed && c.data.type == (int) Type.Spell.CHILL)
 							HOTween.To(c, 1f, new TweenParms().Prop("animated", 0f).Ease(EaseType.EaseOutExpo));
 					
 					freezewords = 0;
@@ -1335,7 +1335,7 @@ public class Game : MonoBehaviour {
 
 	private void Next() {
 		for(int i = 0; i < 3; i++)
-			if(Challenges.current[i].data.type == (int) Challenges.TYPES.BIG_WORDS || Challenges.current[i].data.type == (int) Challenges.TYPES.FEAST)
+			if(Challenges.current[i].data.type == (int) Type.Score.BOARD || Challenges.current[i].data.type == (int) Type.Spell.BOARD)
 				Challenges.current[i].animated = 0;
 		
 		StopCoroutine("CheckIfInARush");
@@ -1593,6 +1593,10 @@ public class Game : MonoBehaviour {
 		bbinst.transform.position = new Vector3(pos.x, pos.y, -75f);
 		bbinst.AddComponent<Kill>();
 		bbinst = null;
+	}
+	
+	private void KillBB() {
+		Destroy(bbinst);
 	}
 	
 	private void Dropx4() {

@@ -214,6 +214,74 @@ public class Tutorial : MonoBehaviour {
 	
 	}
 	
+	void Update() {
+		if(Shop.open)
+			return;
+		
+		if(Const.CheckMenu() || Input.GetKeyDown(KeyCode.Escape)) {
+			Shop.Open(0, 3);
+			return;
+		}
+		
+		if(activ == IDX.BONU) {
+			if(Extensions.CheckButton(ref GameUI.Item.bonusbuddy.image.rect, ref bsel, ref bdow)) {
+				bbinst = Instantiate(Pawns.bb, tiles[0].pos, Pawns.bb.transform.rotation) as GameObject;
+				bbinst.transform.localScale *= 0.525f;
+				bbinst.transform.parent = tiles[0].transform;
+				message = "Swipe to spell " + sequence[IDX.JANU];
+				StartCoroutine("GoToSidebarJanuary");
+				StartCoroutine("Highlight");
+			}
+			return;
+		}
+		
+		RaycastHit hit = new RaycastHit();
+		
+		if(Input.GetMouseButton(0)) {
+			if(answer.Length < targets[activ].Length && tiles[targets[activ][answer.Length]].collider.Raycast(cam.ScreenPointToRay(Input.mousePosition), out hit, 100f))
+				AddLetter(targets[activ][answer.Length]);
+		} else if(answer.Length > 0 && Input.GetMouseButtonUp(0)) {
+			if(!answer.Equals(sequence[activ])) {
+				Clear();
+				return;
+			}
+			
+			foreach(int i in targets[activ])
+				tiles[i].used = true;
+			
+			Clear();
+			
+			if(activ == IDX.HAWA) {
+				A3.TutorialStepEvent("completed");
+				active_step = null;
+				Ready.Open();
+				return;
+			}
+			
+			RemFocus(targets[activ]);
+			message = "Swipe to spell " + sequence[activ + 1];
+			AddFocus(targets[activ]);
+			
+			switch(activ) {
+			case IDX.BANA :
+				ShiftInstructions();
+				StartCoroutine("Highlight");
+				break;
+			case IDX.BONU :
+				StopCoroutine("Highlight");
+				StartCoroutine("GoToOverlayBonusBuddy");
+				break;
+			case IDX.AJAR :
+				DropBB();
+				StartCoroutine("GoToSidebarAjar");
+				break;
+			case IDX.HAWA :
+				StartCoroutine("GoToSidebarHawaii");
+				break;
+			}
+		}
+	}
+	
 	
 	#region steps
 	

@@ -1827,6 +1827,11 @@ public class Casual : MonoBehaviour
 		bbinst = null;
 	}
 
+	private void KillBB()
+	{
+		Destroy(bbinst);
+	}
+
 	private void Dropx4()
 	{
 		Drop(x4inst);

@@ -1,0 +1,59 @@
+// Stand-in of the Unity engine (UnityEngine): Mathf, float math as Unity rounds and clamps it.
+using System;
+
+namespace UnityEngine
+{
+	public static class Mathf
+	{
+		public static float Abs(float f)
+		{
+			return Math.Abs(f);
+		}
+
+		public static float Clamp(float value, float min, float max)
+		{
+			return value < min ? min : (value > max ? max : value);
+		}
+
+		public static float Clamp01(float value)
+		{
+			return Clamp(value, 0f, 1f);
+		}
+
+		public static float Max(float a, float b)
+		{
+			return a > b ? a : b;
+		}
+
+		public static int Max(int a, int b)
+		{
+			return a > b ? a : b;
+		}
+
+		public static float Min(float a, float b)
+		{
+			return a < b ? a : b;
+		}
+
+		public static int Min(int a, int b)
+		{
+			return a < b ? a : b;
+		}
+
+		public static float Pow(float f, float p)
+		{
+			return (float)Math.Pow(f, p);
+		}
+
+		// Halves go to the even neighbour, as Unity's (System.Math.Round) does.
+		public static float Round(float f)
+		{
+			return (float)Math.Round(f);
+		}
+
+		public static int RoundToInt(float f)
+		{
+			return (int)Math.Round(f);
+		}
+	}
+}

@@ -1,0 +1,9 @@
+// Stand-in of the Unity engine (UnityEngine): RaycastHit, where a ray met a collider.
+namespace UnityEngine
+{
+	public struct RaycastHit
+	{
+		public Vector3 point { get; set; }
+		public float distance { get; set; }
+	}
+}
