@@ -12,6 +12,9 @@ namespace Host
 		// Frames run after each input so that presses, releases and their effects register.
 		const int SETTLE = 5;
 
+		// ZENMERIX_STORE as the process was given it (Start sets it for every run).
+		static readonly string givenStore = Environment.GetEnvironmentVariable("ZENMERIX_STORE");
+
 		// Starts the game anew: data folder, account store (ZENMERIX_STORE, default beside the data folder), seed.
 		public static void Start(string dataDir, int seed, string store = null)
 		{
@@ -21,10 +24,9 @@ namespace Host
 			dataDir = Path.GetFullPath(dataDir);
 			Directory.CreateDirectory(dataDir);
 			Application.persistentDataPath = dataDir;
-			if (store != null)
-				Environment.SetEnvironmentVariable("ZENMERIX_STORE", Path.GetFullPath(store));
-			else if (Environment.GetEnvironmentVariable("ZENMERIX_STORE") == null)
-				Environment.SetEnvironmentVariable("ZENMERIX_STORE", Path.Combine(Path.GetDirectoryName(dataDir), "zenmerix.json"));
+			if (store == null)
+				store = givenStore ?? Path.Combine(Path.GetDirectoryName(dataDir), "zenmerix.json");
+			Environment.SetEnvironmentVariable("ZENMERIX_STORE", Path.GetFullPath(store));
 			Screen.width = 1280;
 			Screen.height = 720;
 			UnityEngine.Random.InitState(seed);

@@ -243,7 +243,7 @@ static class DataGen
 
 	static int Freq(string w) => freq.TryGetValue(w.ToLowerInvariant(), out int n) ? n : 0;
 
-	// WordNet: the first short sense definition (text before the first ';', without parentheses, no word starting like it), parts of speech by most tagged senses
+	// WordNet: the first short sense definition (text before the first ';', without parentheses, no word starting like it, nothing offensive), parts of speech by most tagged senses
 	static void ReadWordNet()
 	{
 		foreach (string line in File.ReadLines(WN + "cntlist.rev"))
@@ -279,8 +279,8 @@ static class DataGen
 					int start = int.Parse(offset), end = Array.IndexOf(bytes, (byte)'\n', start);
 					string line = Encoding.UTF8.GetString(bytes, start, end - start);
 					string def = line.Substring(line.IndexOf(" | ") + 3).Split(';')[0];
-					def = Regex.Replace(Regex.Replace(def, @"\s*\([^()]*\)", ""), @"\s+", " ").Trim();
-					if (!gloss.ContainsKey(e.Key) && def.Length > 0 && def.Length <= MAX_GLOSS && def.Count(c => c == '"') != 1 && !Regex.IsMatch(def, @"\b" + e.Key.Substring(0, Math.Min(5, e.Key.Length))))
+					def = Regex.Replace(Regex.Replace(def, @"\s*\([^()]*\)", ""), @"\s+", " ").Trim().Replace('`', '\'');
+					if (!gloss.ContainsKey(e.Key) && def.Length > 0 && def.Length <= MAX_GLOSS && def.Count(c => c == '"') != 1 && !Regex.IsMatch(def, @"\b" + e.Key.Substring(0, Math.Min(4, e.Key.Length)) + "|offensive|obscene|vulgar|derogatory|disparaging"))
 						gloss[e.Key] = def;
 				}
 	}

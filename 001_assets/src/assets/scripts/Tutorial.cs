@@ -225,9 +225,10 @@ public class Tutorial : MonoBehaviour {
 		
 		if(activ == IDX.BONU) {
 			if(Extensions.CheckButton(ref GameUI.Item.bonusbuddy.image.rect, ref bsel, ref bdow)) {
-				bbinst = Instantiate(Pawns.bb, tiles[0].pos, Pawns.bb.transform.rotation) as GameObject;
+				bbinst = Instantiate(Pawns.bb, tiles[0].pos + new Vector3(0, 0, -0.2f), Pawns.bb.transform.rotation) as GameObject;
 				bbinst.transform.localScale *= 0.525f;
 				bbinst.transform.parent = tiles[0].transform;
+				bbinst.layer = bbinst.transform.GetChild(0).gameObject.layer = 9;
 				message = "Swipe to spell " + sequence[IDX.JANU];
 				StartCoroutine("GoToSidebarJanuary");
 				StartCoroutine("Highlight");
