@@ -12,6 +12,7 @@ static class Play
 {
 	public static string data;
 	static MethodInfo run;
+	static Program program;
 
 	class Program : AssemblyLoadContext
 	{
@@ -28,7 +29,8 @@ static class Play
 	public static void Start(string folder = null, string store = null)
 	{
 		data = folder ?? Path.Combine(Path.GetTempPath(), "lexigo-" + Path.GetRandomFileName());
-		System.Type player = new Program().LoadFromAssemblyName(new AssemblyName("Host")).GetType("Host.Player");
+		program = new Program();
+		System.Type player = program.LoadFromAssemblyName(new AssemblyName("Host")).GetType("Host.Player");
 		run = player.GetMethod("Run");
 		player.GetMethod("Start").Invoke(null, new object[] { data, 1, store ?? data + ".store.json" });
 		Do("wait 1");
@@ -37,6 +39,12 @@ static class Play
 	public static string Do(string command)
 	{
 		return (string)run.Invoke(null, new object[] { command });
+	}
+
+	// Calls a static method of the running program (e.g. the billing stand-in's test-only call).
+	public static object Call(string assembly, string type, string method, params object[] args)
+	{
+		return program.LoadFromAssemblyName(new AssemblyName(assembly)).GetType(type).GetMethod(method).Invoke(null, args);
 	}
 
 	public static string Screen()
@@ -76,6 +84,6 @@ static class Play
 	{
 		Start();
 		Tap("NO");
-		Do("wait 1");
+		Do("wait 2");
 	}
 }
