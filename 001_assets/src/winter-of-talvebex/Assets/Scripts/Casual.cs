@@ -941,6 +941,7 @@ public class Casual : MonoBehaviour
 		}
 
 		bonuswords = 0;
+		boardscore = 0;
 		tcleared = cleared = 0;
 		x2idx = x4idx = -1;
 
