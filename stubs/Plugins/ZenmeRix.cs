@@ -269,8 +269,10 @@ public class ZenmeRix
 		return answer;
 	}
 
+	// Every answer comes from the store, so the service is reachable (the game's connectivity indicator shows it).
 	static void Answer(DOW.func callback, Dictionary<string, object> parameters)
 	{
+		Connectivity.status = Connectivity.STATUS.ONLINE;
 		if (callback != null)
 		{
 			callback(parameters);

@@ -71,7 +71,7 @@ public class DOWLogIn : DOW.DOWPopup {
     }
     //the X: back to hello while the game starts, else out of the popups (what came before is of another visit)
     previous = string.Empty;
-    if (Account.stats == null) {
+    if (Home.inst == null) {
       return new DOW.DOWPopupEvent(DOW.DOWPopupEvent.TYPE.POPUP, trigger, "hello");
     }
     return new DOW.DOWPopupEvent(DOW.DOWPopupEvent.TYPE.CLOSE, trigger);
@@ -301,12 +301,10 @@ public class DOWHello : DOW.DOWPopup {
   }
 
   public override DOW.DOWPopupEvent OnClick (DOW.DOWClickable clickable, string trigger) {
-    switch (trigger) {
-      case "button_login":
-        return new DOW.DOWPopupEvent(DOW.DOWPopupEvent.TYPE.POPUP, trigger, "log_in");
-
-      case "button_create":
-        return new DOW.DOWPopupEvent(DOW.DOWPopupEvent.TYPE.POPUP, trigger, "create_account");
+    if (trigger == "button_login" || trigger == "button_create") {
+      //this device is not logged in: signing in starts, as offline play does, from its own progress
+      PlayOffline(trigger);
+      return new DOW.DOWPopupEvent(DOW.DOWPopupEvent.TYPE.POPUP, trigger, trigger == "button_login" ? "log_in" : "create_account");
     }
     return PlayOffline(trigger);
   }

@@ -13,6 +13,7 @@ public class Home : MonoBehaviour
 	static Image info, wiggles;
 	static Credits credits;
 	static DOW.DOWTrigger trigger;
+	static DOW.DOWConnectivityStatus connectivity;
 	static AskForRate rate;
 
 	//private stuff
@@ -55,6 +56,7 @@ public class Home : MonoBehaviour
 		float th = h*0.1f;
 		float tw = w*0.5f;
 		trigger = new DOW.DOWTrigger(new Rect((w-tw)*0.5f, h-th-margin, tw, th));
+		connectivity = new DOW.DOWConnectivityStatus();
 
 		if (!Const.counter.visible)
 			Const.counter.Appear();
@@ -142,6 +144,7 @@ public class Home : MonoBehaviour
 			Const.DrawMenu();
 			Const.counter.Draw(true, true);
 			trigger.Draw();
+			connectivity.Draw();
 			if (credits.open)
 				credits.Draw();
 			if (rate != null)
