@@ -32,6 +32,7 @@ public class TutorialTests
 		Assert.False(Play.Shows("Swipe to spell BANANA"));
 		Play.Tap("Boosts/BB");
 		Play.Do("wait 3");
+		Assert.True(Play.Shows("the first month of the year (7)"));
 		Drag(0, 5, 6, 10, 5, 9, 4);
 		Assert.True(Play.Shows("Swipe to spell AJAR"));
 		Drag(5, 0, 5, 9);

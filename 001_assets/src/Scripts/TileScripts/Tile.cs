@@ -101,7 +101,7 @@ public class Tile
 		return mesh;
 	}
 
-	private static Mesh CreateRendererMesh()
+	public static Mesh CreateRendererMesh()
 	{
 		Mesh mesh = new Mesh();
 		mesh.vertices = new Vector3[] {

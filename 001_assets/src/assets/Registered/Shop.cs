@@ -751,7 +751,7 @@ public class Shop : Overlay
 			
 			case IDX.OFFE:
 			{
-				foreach (Deal d in Offers.deals) if (d.Check()) { Purchase(d.dealidx); A3.TryPurchase(d.dealidx, "shop_deals_" + Items.names[d.dealidx]); break; }
+				foreach (Deal d in Offers.deals) if (d.Check()) { if (d.dealidx < 0) Purchase(d.dealidx); else A3.TryPurchase(d.dealidx, "shop_deals_" + Items.names[d.dealidx]); break; }
 				break;
 			}
 			

@@ -44,7 +44,7 @@ public static class Pawns
 
 	static void Create()
 	{
-		rect = CreateRendererMesh();
+		rect = Tile.CreateRendererMesh();
 		_x2 = Pawn(new Color32(195, 227, 118, 255), "X2");
 		_x4 = Pawn(new Color32(240, 57, 83, 255), "X4");
 		_bb = Pawn(new Color32(197, 46, 114, 255), "Boosts/BB");
@@ -88,25 +88,5 @@ public static class Pawns
 		MeshFilter filter = part.AddComponent<MeshFilter>();
 		filter.mesh = rect;
 		return part;
-	}
-
-	static Mesh CreateRendererMesh()
-	{
-		Mesh mesh = new Mesh();
-		mesh.vertices = new Vector3[] {
-			new Vector3(-3.5f, -3.9f, 0),
-			new Vector3(3.5f, -3.9f, 0),
-			new Vector3(-3.5f, 3.9f, 0),
-			new Vector3(3.5f, 3.9f, 0)};
-		mesh.uv = new Vector2[] {
-			new Vector2(0, 0),
-			new Vector2(1, 0),
-			new Vector2(0, 1),
-			new Vector2(1, 1)};
-		mesh.triangles = new int[] {
-			0, 3, 1,
-			2, 3, 0};
-		mesh.RecalculateNormals();
-		return mesh;
 	}
 }

@@ -229,6 +229,13 @@ public class Tutorial : MonoBehaviour {
 				bbinst.transform.localScale *= 0.525f;
 				bbinst.transform.parent = tiles[0].transform;
 				bbinst.layer = bbinst.transform.GetChild(0).gameObject.layer = 9;
+				string bq = "the first month of the year (" + sequence[IDX.JANU].Length + ")";
+				float f2 = Fonts.rob.CalcSize(new GUIContent(bq)).x * 0.6f * Fonts.ratio.x;
+				Rect r = new Rect((w - f2 + Fonts.tbonuswidth) * 0.5f, h * 0.9f, f2, h * 0.1f);
+				GameUI.Text.bonus = new RobText(r, bq, 0.6f, 6);
+				r.x -= Fonts.tbonuswidth * 1.05f;
+				r.width = Fonts.tbonuswidth;
+				GameUI.Text.bonustitle = new PoeText(r, "Bonus:", 0.4f, 6);
 				message = "Swipe to spell " + sequence[IDX.JANU];
 				StartCoroutine("GoToSidebarJanuary");
 				StartCoroutine("Highlight");
