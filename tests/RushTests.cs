@@ -348,5 +348,6 @@ public class RushTests
 		Play.Do("wait 2");
 		Assert.True(Play.Shows("Boosts"));
 		Assert.True(Play.Shows("Buy 10"));
+		Assert.Matches("text \"0\" at .*\ntext \"Skip Board\"", Play.Screen());
 	}
 }

@@ -1339,7 +1339,7 @@ public class Shop : Overlay
 		instance.p = 0.001f;
 		instance.p1 = instance.p2 = instance.p3 = instance.p4 = instance.p5 = instance.p6 = instance.p7 = instance.p8 = instance.p9 = 0;
 		isfrom = from;
-		idx = switchto;
+		idx = next = switchto;
 		gotomenu = switchto == IDX.MENU;
 		gotodeals = gotogems = gotocolors = gotoboosts = iscallout = false;
 		instance.Tween(1);
