@@ -73,15 +73,6 @@ namespace UnityEngine
 			TouchScreenKeyboard.current = null;
 		}
 
-		// Sends OnApplicationPause(paused) to every active behaviour, as the system does when the app is left or resumed.
-		public static void Pause(bool paused)
-		{
-			int n = behaviours.Count;
-			for (int i = 0; i < n; i++)
-				if (Active(behaviours[i]))
-					behaviours[i].Send("OnApplicationPause", paused);
-		}
-
 		// One frame: Start/Update, coroutines, Invoke timers, OnGUI (Repaint), then destroys and scene loads.
 		public static void Step()
 		{
