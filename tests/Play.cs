@@ -44,7 +44,13 @@ static class Play
 	// Calls a static method of the running program (e.g. the billing stand-in's test-only call).
 	public static object Call(string assembly, string type, string method, params object[] args)
 	{
-		return program.LoadFromAssemblyName(new AssemblyName(assembly)).GetType(type).GetMethod(method).Invoke(null, args);
+		return Type(assembly, type).GetMethod(method).Invoke(null, args);
+	}
+
+	// A type of the running program, to read by reflection what the screen draws only as images.
+	public static System.Type Type(string assembly, string type)
+	{
+		return program.LoadFromAssemblyName(new AssemblyName(assembly)).GetType(type);
 	}
 
 	public static string Screen()

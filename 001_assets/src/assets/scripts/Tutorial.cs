@@ -249,10 +249,24 @@ public class Tutorial : MonoBehaviour {
 			if(answer.Length < targets[activ].Length && tiles[targets[activ][answer.Length]].collider.Raycast(cam.ScreenPointToRay(Input.mousePosition), out hit, 100f))
 				AddLetter(targets[activ][answer.Length]);
 		} else if(answer.Length > 0 && Input.GetMouseButtonUp(0)) {
-			if(!answer.Equals(sequence[activ])) {
+			last = answer;
+			last_was_correct = answer.Equals(sequence[activ]);
+			plast = 1;
+			HOTween.To(this, 1f, new TweenParms().Prop("plast", 0f).Ease(EaseType.EaseInOutExpo));
+			
+			if(!last_was_correct) {
 				Clear();
 				return;
 			}
+			
+			// Rush's points at its first base of 5 (Game.TryToAddWord), times each ring passed over
+			int points = 5 * (answer.Length < 4 ? 1 : answer.Length < 7 ? (answer.Length - 3) * 2 : (answer.Length - 5) * 4);
+			for(int i = 0; i < answer.Length; i++)
+				points *= clicks[i] == x2idx ? 2 : clicks[i] == x4idx ? 4 : 1;
+			
+			score += points;
+			Vector3 pos = cam.WorldToScreenPoint(tiles[clicks[answer.Length - 1]].transform.position);
+			bonuses.Add(new Bonus(points, pos.x, h - pos.y - h * 0.15f, h * 0.1f));
 			
 			foreach(int i in targets[activ])
 				tiles[i].used = true;
@@ -281,6 +295,8 @@ public class Tutorial : MonoBehaviour {
 				break;
 			case IDX.AJAR :
 				DropBB();
+				x2inst = PlaceRing(Pawns.x2, x2idx = 5);
+				x4inst = PlaceRing(Pawns.x4, x4idx = 0);
 				StartCoroutine("GoToSidebarAjar");
 				break;
 			case IDX.HAWA :
@@ -488,6 +504,15 @@ public class Tutorial : MonoBehaviour {
 	
 	private void KillBB() {
 		Destroy(bbinst);
+	}
+	
+	// A ring pawn on a tile, as Game places them, on the tutorial's layer
+	private GameObject PlaceRing(GameObject ring, int idx) {
+		GameObject g = Instantiate(ring, tiles[idx].pos + new Vector3(0, 0, -0.2f), ring.transform.rotation) as GameObject;
+		g.transform.localScale *= 0.525f;
+		g.transform.parent = tiles[idx].transform;
+		g.layer = g.transform.GetChild(0).gameObject.layer = 9;
+		return g;
 	}
 	
 	private void Drop(GameObject g) {
