@@ -49,12 +49,26 @@ public class AccountTests
 		Press("LOGIN");
 	}
 
-	// A RUSH game whose first board is skipped: one Skip Board boost used.
-	static void SkipABoard()
+	// Home, Play, RUSH Mode: the "Ready?" page with its challenges.
+	static void ToReady()
 	{
 		Press("Play");
 		Play.Tap("Mode/Grid");
 		Play.Do("wait 2");
+	}
+
+	// The "Ready?" page's first challenge refreshed (the first refresh is free): "Use a Bonus Buddy" is gone.
+	static void RefreshTheFirstChallenge()
+	{
+		Play.Tap("Challenge/Ref-Front");
+		Play.Tap("Yes");
+		Play.Do("wait 2");
+	}
+
+	// A RUSH game whose first board is skipped: one Skip Board boost used.
+	static void SkipABoard()
+	{
+		ToReady();
 		Play.Tap("RUSH-front");
 		Play.Do("wait 4");
 		Play.Tap("Boosts/BS");
@@ -167,6 +181,14 @@ public class AccountTests
 	public void ProgressWhileLoggedInComesBackOnTheNextLogInOnANewDevice()
 	{
 		SignUp("finn@mail.x", "finn", "pw");
+		// the account's colour: 15 gems bought unlock and pick the gold; its first challenge refreshed
+		Play.Call("Plugins", "GoogleIAB", "MarkBoughtForTest", "gems1");
+		foreach (string button in new[] { "Game/Back", "Buy Gems", "15 Gems", "Back", "Colors", "Shop/Colors/Lock", "Yes", "Back", "Back" })
+			Press(button);
+		ToReady();
+		RefreshTheFirstChallenge();
+		Press("Back");
+		Press("Back");
 		Press("Play");
 		Play.Tap("Mode/Grid", 1);
 		Play.Do("wait 2");
@@ -180,8 +202,18 @@ public class AccountTests
 		Play.Start(null, store);
 		Press("LOGIN");
 		LogIn("finn", "pw");
-		Press("LOGIN");
-		Press("Play");
+		Assert.True(Play.Shows("Welcome Back!"));
+		Press("ALL DONE");
+		// issue 14: the account's colour and challenges at once
+		Press("Game/Back");
+		Press("Colors");
+		Play.Do("wait 1");
+		Assert.Equal(13, Regex.Matches(Play.Screen(), "Shop/Colors/Lock").Count);
+		Press("Back");
+		Press("Back");
+		ToReady();
+		Assert.False(Play.Shows("Bonus Buddy"));
+		Press("Back");
 		Play.Tap("Mode/Grid", 1);
 		Play.Do("wait 2");
 		Assert.True(Play.Shows("Continue saved game instead"));
@@ -214,12 +246,23 @@ public class AccountTests
 		SignUp("hal@mail.x", "hal", "pw");
 		Press("Nordadex Account Settings");
 		Press("Logout");
+		ToReady();
+		RefreshTheFirstChallenge();
+		Press("Back");
+		Press("Back");
 		SkipABoard();
 		Play.Start(Play.data, store);
 		OpenLogIn();
 		LogIn("hal", "pw");
 		Assert.True(Play.Shows("You Have Two Save Files!"));
+		// issue 14: both saves show their date, this device's its last sync
+		Assert.Equal(2, Regex.Matches(Play.Screen(), "text \"[^\"]*\\d:\\d\\d:\\d\\d[^\"]*\" at").Count);
 		Press("SAVE 1");
+		// issue 14: the account's challenges at once, not this device's
+		ToReady();
+		Assert.True(Play.Shows("Bonus Buddy"));
+		Press("Back");
+		Press("Back");
 		SkipABoard();
 		Assert.Matches("\"skips\": 2", Store());
 	}

@@ -143,6 +143,10 @@ public class DOWCreateAccount : DOW.DOWPopup {
       this.ErrorEvent("empty");
       return null;
     }
+    //a new account while the game starts begins, as offline play does, from this device's progress
+    if (Account.stats == null) {
+      DOWHello.PlayOffline(trigger);
+    }
     //signing in first: no such e-mail (error "email") makes Account register it
     Account.temp_create_data = new CreateAccountData(this.fields["email"].value.val, this.fields["username"].value.val, this.fields["password"].value.val);
     Account.newsletter = this.checkboxes["create_account_receive_news"].is_checked;
@@ -302,8 +306,7 @@ public class DOWHello : DOW.DOWPopup {
 
   public override DOW.DOWPopupEvent OnClick (DOW.DOWClickable clickable, string trigger) {
     if (trigger == "button_login" || trigger == "button_create") {
-      //this device is not logged in: signing in starts, as offline play does, from its own progress
-      PlayOffline(trigger);
+      //a log-in loads the account's data (Account.AfterLoginSuccess), Boot waits for it
       return new DOW.DOWPopupEvent(DOW.DOWPopupEvent.TYPE.POPUP, trigger, trigger == "button_login" ? "log_in" : "create_account");
     }
     return PlayOffline(trigger);
@@ -499,6 +502,7 @@ public class DOWConflict : DOW.DOWPopup {
       Boost.budd.quantity = Account.buddies;
       Boost.skip.quantity = Account.skips;
       Boost.chil.quantity = Account.chills;
+      Boot.Reload();
     } else {
       Account.registered();
       Account.hashtable = Account.asHashtable();

@@ -59,6 +59,16 @@ public class Boot : MonoBehaviour
 		DontDestroyOnLoad(g);
 	}
 
+	// The account's save chosen at log-in over this device's: its challenges, colours and theme built anew
+	public static void Reload()
+	{
+		Destroy(Challenges.instance.gameObject);
+		Destroy(Shop.instance.gameObject);
+		Create<Challenges>();
+		Create<Shop>();
+		Const.SetColor(Extensions.ToColor(Const.colr[Shop.Colors.options[Account.color]]));
+	}
+
 	void Update()
 	{
 		if (DOW.DOWPopup.is_open)

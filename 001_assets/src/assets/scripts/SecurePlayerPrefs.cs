@@ -102,6 +102,6 @@ public static class SecurePlayerPrefs
 		}
 		Hashtable data = new Hashtable();
 		data.Add(key, value);
-		ZenmeRix.instance.SetDataMultiple(data, null, null);
+		ZenmeRix.instance.SetDataMultiple(data, (parameters) => { Account.lastsynced = DateTime.Now.ToString(); }, null);
 	}
 }
