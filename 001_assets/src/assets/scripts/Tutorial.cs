@@ -225,10 +225,7 @@ public class Tutorial : MonoBehaviour {
 		
 		if(activ == IDX.BONU) {
 			if(Extensions.CheckButton(ref GameUI.Item.bonusbuddy.image.rect, ref bsel, ref bdow)) {
-				bbinst = Instantiate(Pawns.bb, tiles[0].pos + new Vector3(0, 0, -0.2f), Pawns.bb.transform.rotation) as GameObject;
-				bbinst.transform.localScale *= 0.525f;
-				bbinst.transform.parent = tiles[0].transform;
-				bbinst.layer = bbinst.transform.GetChild(0).gameObject.layer = 9;
+				bbinst = PlacePawn(Pawns.bb, 0);
 				string bq = "the first month of the year (" + sequence[IDX.JANU].Length + ")";
 				float f2 = Fonts.rob.CalcSize(new GUIContent(bq)).x * 0.6f * Fonts.ratio.x;
 				Rect r = new Rect((w - f2 + Fonts.tbonuswidth) * 0.5f, h * 0.9f, f2, h * 0.1f);
@@ -295,8 +292,8 @@ public class Tutorial : MonoBehaviour {
 				break;
 			case IDX.AJAR :
 				DropBB();
-				x2inst = PlaceRing(Pawns.x2, x2idx = 5);
-				x4inst = PlaceRing(Pawns.x4, x4idx = 0);
+				x2inst = PlacePawn(Pawns.x2, x2idx = 5);
+				x4inst = PlacePawn(Pawns.x4, x4idx = 0);
 				StartCoroutine("GoToSidebarAjar");
 				break;
 			case IDX.HAWA :
@@ -506,9 +503,9 @@ public class Tutorial : MonoBehaviour {
 		Destroy(bbinst);
 	}
 	
-	// A ring pawn on a tile, as Game places them, on the tutorial's layer
-	private GameObject PlaceRing(GameObject ring, int idx) {
-		GameObject g = Instantiate(ring, tiles[idx].pos + new Vector3(0, 0, -0.2f), ring.transform.rotation) as GameObject;
+	// A pawn (ring or Bonus Buddy) on a tile, on the tutorial's layer
+	private GameObject PlacePawn(GameObject pawn, int idx) {
+		GameObject g = Instantiate(pawn, tiles[idx].pos + new Vector3(0, 0, -0.2f), pawn.transform.rotation) as GameObject;
 		g.transform.localScale *= 0.525f;
 		g.transform.parent = tiles[idx].transform;
 		g.layer = g.transform.GetChild(0).gameObject.layer = 9;
