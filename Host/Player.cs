@@ -78,6 +78,13 @@ namespace Host
 			string[] a = command.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
 			if (a.Length == 0)
 				return string.Empty;
+			// tap and drag need a point, key and wait one argument; all but a key's name are numbers
+			if (a.Length < (a[0] == "tap" || a[0] == "drag" ? 3 : a[0] == "key" || a[0] == "wait" ? 2 : 1))
+				return "missing arguments: " + command.Trim() + "\n";
+			float number;
+			for (int i = 1; i < a.Length && (a[0] == "tap" || a[0] == "drag" || a[0] == "wait"); i++)
+				if (!float.TryParse(a[i], NumberStyles.Float, CultureInfo.InvariantCulture, out number))
+					return "not a number: " + a[i] + "\n";
 			switch (a[0])
 			{
 			case "tap":

@@ -255,6 +255,10 @@ public class RushTests
 		Play.Do("wait 2");
 		Play.Tap("Challenges");
 		Play.Do("wait 2");
+		// a quick second tap on the card that is turning collects it once
+		Play.Tap("TAP TO COLLECT");
+		Play.Tap("TAP TO COLLECT");
+		Play.Do("wait 2");
 		Collect();
 		Assert.Equal(new[] { "6", "2", "1", "1" }, new[] { Play.Pref("gems"), Play.Pref("easyidx"), Play.Pref("medmidx"), Play.Pref("hardidx") });
 		Assert.False(Play.Shows("points with one word"));

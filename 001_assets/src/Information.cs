@@ -174,6 +174,9 @@ public class Information : Overlay
 		CloseOther ("p1");
 
 		yield return new WaitForSeconds (0.5f);
+		//let the tutorial finish loading before the coroutine stops
+		while (Tutorial.loading && !Tutorial.loaded)
+			yield return null;
 		gameObject.SetActive (false);
 	}
 }

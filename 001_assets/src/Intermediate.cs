@@ -49,7 +49,7 @@ public class Intermediate : Overlay {
                  int diff = 3600;
                  if (Account.lastrefresh != null) {
                      System.TimeSpan t = System.TimeSpan.FromTicks(System.DateTime.Now.Ticks - System.DateTime.Parse(Account.lastrefresh).Ticks);
-                     diff -= (t.Minutes*60 + t.Seconds);
+                     diff -= (int)t.TotalSeconds;
                  }
                  Timer.Start("REFRESH", true, diff);
              }
@@ -391,6 +391,8 @@ public class Intermediate : Overlay {
         StopCoroutine("CloseCoroutine");
         //Cancel any tween that might be going on
         HOTween.Kill(instance);        
+        pref1 = pref2 = pref3 = 0f;
+        flipped = new bool[3];
         //Ensure we are visible.
         if (instance.p<1f) instance.p = 1f;
         CloseOther("p1");        
@@ -488,6 +490,7 @@ public class Intermediate : Overlay {
             advertisenoboostssale = false;
 
             if (advertisenoboosts) {
+                if (callout is NoBoostsSaleCallout) callout = null;
                 if (Account.buddies==0 && Shop.Offers.deals[1].dealidx == 11) {
                     callout = new NoBoostsSaleCallout(calloutrect,Boost.budd);
                 }
@@ -506,8 +509,9 @@ public class Intermediate : Overlay {
             advertisegold = !advertisenoboostssale && !advertisesale && !advertisenoboosts;           
 
             if (advertisenoboosts) {                
-                if ((callout==null) || !(callout is NoBoostsCallout)) {                    
-                    callout = new NoBoostsCallout(calloutrect,Account.buddies==0 ? Boost.budd : Account.chills==0 ? Boost.chil : Boost.skip);
+                Boost empty = Account.buddies==0 ? Boost.budd : Account.chills==0 ? Boost.chil : Boost.skip;
+                if ((callout==null) || !(callout is NoBoostsCallout) || ((NoBoostsCallout)callout).b!=empty) {                    
+                    callout = new NoBoostsCallout(calloutrect,empty);
                 }
             }
             if (advertisesale) {
@@ -555,22 +559,23 @@ public class Intermediate : Overlay {
         instance.StopCoroutine("CloseCoroutine");
         instance.gameObject.SetActive(true);
         idx = switchto;
+        next = switchto;
         if (HOTween.IsTweening(instance)) HOTween.Kill(instance);
         switch (switchto) {
             case IDX.CHAS:
                 if (!Game.loading) {
                     Game.loading = true;
                     instance.StartCoroutine("Load");       
-                    Challs.Check(0.6f);
                 }
+                Challs.Check(0.6f);
                 break;
             case IDX.CASUAL:
                 Const.counter.Fade();                
                 if (!Casual.loading) {
                     Casual.loading = true;
                     instance.StartCoroutine("Load");
-                    UpdateCasualScores();
                 }
+                UpdateCasualScores();
                 break;
             case IDX.MODE:
                 Const.counter.Fade();
@@ -601,6 +606,8 @@ public class Intermediate : Overlay {
         StopCoroutine("Transition");
         //Cancel any tween that might be going on
         HOTween.Kill(instance);
+        pref1 = pref2 = pref3 = 0f;
+        flipped = new bool[3];
         CloseOther("p6");
         yield return new WaitForSeconds(0.1f);
         CloseOther("p5");
@@ -616,6 +623,8 @@ public class Intermediate : Overlay {
         CloseOther("p1");
         
         yield return new WaitForSeconds(0.5f);
+        //Let a scene that is loading finish before the coroutine stops
+        while ((Game.loading && !Game.loaded) || (Casual.loading && !Casual.loaded)) yield return null;
         gameObject.SetActive(false);
     }
     

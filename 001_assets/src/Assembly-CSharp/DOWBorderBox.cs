@@ -10,7 +10,7 @@ public static partial class DOW {
 
     public DOWBorderBox () {}
     public DOWBorderBox (Rect rect, string material_key, float corner_percent, bool corner_compare_height = true) {
-      this.texture_key = texture_key;
+      this.texture_key = material_key;
       Dictionary<string,Rect[]> pieces = DOW.PiecesFromRect(rect, corner_percent, corner_compare_height);
 
       this.corners = DOWMaterialTexture.FromRect(pieces["corners"], "border-corner", material_key);

@@ -993,7 +993,6 @@ public static partial class DOW {
         case DOWPopupEvent.TYPE.LOAD:
           A3.ScreenDisplay(e.data.ToLower(), e.trigger);
           Close();
-          A3.ScreenDisplay(e.data.ToLower(), e.trigger);
           UnityEngine.Application.LoadLevel(e.data);
           break;
 
@@ -1043,7 +1042,7 @@ public static partial class DOW {
       float width = label_keys.Length == 1 ? this.use_w : (this.use_w - (max_width*(label_keys.Length-1)))/label_keys.Length;
       float og_x = this.use_x;
       float og_y = this.use_y + this.use_h - this.button_h;
-      this.content_y -= this.button_h-this.pad_items;
+      this.content_h -= this.button_h+this.pad_items;
       foreach (string label_key in label_keys) {
         this.buttons.Add(label_key, new DOWButton(new Rect(og_x, og_y, width, this.button_h), DOWResources.messages[label_key], label_key));
         og_x += max_width + width;
@@ -1281,6 +1280,7 @@ public static partial class DOW {
     public void SetPositioning () {
       this.offline = Account.offline;
       this.button.text.val = DOWResources.messages[!Account.offline ? "button_account_settings" : "button_login_playreal"];
+      this.button.text_down_state.val = this.button.text.val;
       float female_right_padding = rect.height*0.1f;
       float c_height = rect.height-(female_right_padding*6.0f);
       float c_width = c_height*1.935727821f;

@@ -94,11 +94,11 @@ public class Challenge
 			{
 				(ui[0] as ImageAlpha8).mat = (ui[1] as ImageAlpha8).mat = (ui[2] as ImageAlpha8).mat = greenmat;
 				(ui[4] as DoubleImage).rect.x -= back.width * 0.2f;
-				if (idx > 0)
+				if (gems > 0)
 				{
 					(ui[5] as DoubleImage).rect.x -= back.width * 0.2f;
 				}
-				if (idx > 1)
+				if (gems > 1)
 				{
 					(ui[6] as DoubleImage).rect.x -= back.width * 0.2f;
 				}
@@ -245,7 +245,7 @@ public class Challenge
 				ui[num].Draw();
 				num++;
 			}
-			while (num < 5 + idx)
+			while (num < 5 + gems)
 			{
 				(ui[num] as DoubleImage).Draw(completed);
 				num++;

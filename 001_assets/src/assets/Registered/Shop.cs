@@ -1219,10 +1219,10 @@ public class Shop : Overlay
 				if (dow && sel == 5)
 				{
 					GUIUtility.ScaleAroundPivot(Const.pinch, Gems.itemonsalemidp);
-					PinchAndDraw(instance.p6, Gems.buttons[4].midp, Gems.itemonsale.Draw, true);
+					PinchAndDraw(instance.p6, Gems.itemonsalemidp, Gems.itemonsale.Draw, true);
 					GUI.matrix = Matrix4x4.identity;
 				}
-				else PinchAndDraw(instance.p6, Gems.buttons[4].midp, Gems.itemonsale.Draw);
+				else PinchAndDraw(instance.p6, Gems.itemonsalemidp, Gems.itemonsale.Draw);
 				
 				break;
 			}

@@ -554,7 +554,7 @@ public static class Account
         set { Account._noads = value; SecurePlayerPrefs.SetInt("com.PelmeBex.RushFree.NoAds", value ? 1 : 0); }
     }
     public static bool offline { get { return PlayerPrefs.HasKey("offline"); } set { if (value) { PlayerPrefs.SetInt("offline", 1); } else { PlayerPrefs.DeleteKey("offline"); } PlayerPrefs.Save(); } }
-    public static bool rated { get { return Account._rated; } set { Account._rated = value; SecurePlayerPrefs.SetInt("rated", 1); } }
+    public static bool rated { get { return Account._rated; } set { Account._rated = value; SecurePlayerPrefs.SetInt("rated", value ? 1 : 0); } }
     public static int easyidx { get { return Account._easyidx; } set { Account._easyidx = value; SecurePlayerPrefs.SetInt("easyidx", value); } }
     public static int medmidx { get { return Account._medmidx; } set { Account._medmidx = value; SecurePlayerPrefs.SetInt("medmidx", value); } }
     public static int hardidx { get { return Account._hardidx; } set { Account._hardidx = value; SecurePlayerPrefs.SetInt("hardidx", value); } }

@@ -25,6 +25,11 @@ public static class Extend
 			// "4,99" is a decimal comma, "1,234" groups thousands
 			s = s.Length - comma - 1 == 3 ? s.Replace(",", string.Empty) : s.Replace(',', '.');
 		}
+		else if (dot >= 0 && s.Length - dot - 1 == 3)
+		{
+			// "1.234" and "1.234.567" group thousands
+			s = s.Replace(".", string.Empty);
+		}
 		return float.Parse(s, CultureInfo.InvariantCulture);
 	}
 

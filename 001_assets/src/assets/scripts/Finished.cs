@@ -417,19 +417,20 @@ public class Finished : Overlay
 		if(!advertisedoubler && !advertisecolors || Random.Range(0,5)==0) advertisenoboosts = Account.buddies==0 || Account.chills==0 || Account.skips==0;
 		advertisenoboostssale = false;
 		if(advertisenoboosts) {
+			if(callout is NoBoostsSaleCallout) callout = null;
 			if(Account.buddies==0 && Shop.Offers.deals[1].dealidx==11) callout = new NoBoostsSaleCallout(calloutrect,Boost.budd);
 			else if(Account.chills==0 && Shop.Offers.deals[1].dealidx==12) callout = new NoBoostsSaleCallout(calloutrect,Boost.chil);
 			else if(Account.skips==0 && Shop.Offers.deals[1].dealidx==10) callout = new NoBoostsSaleCallout(calloutrect,Boost.skip);
 			if(callout is NoBoostsSaleCallout) { advertisenoboostssale = true; advertisenoboosts = false; }
 		}
 		
+		iscasual = statsidx.Substring(0,3)=="CAS";
 		if(!iscasual && _fromgameover) Const.counter.Appear();
 
 		doubleronsale = Shop.Offers.deals[0].dealidx==5;
 		gotobonus = _bonusboard;
 
 		full = cashed = false;
-		iscasual = statsidx.Substring(0,3)=="CAS";
 		instance.pcallout = 0f;
 		if(!iscasual && Game.scorereward==0) cashed = true;
 		triggermode = iscasual ? "casual" : "rushed";
@@ -664,8 +665,9 @@ public class Finished : Overlay
 					}
 				}
 				if(advertisenoboosts) {
-					if(callout==null || !(callout is NoBoostsCallout)) {
-						callout = new NoBoostsCallout(calloutrect,Account.buddies==0?Boost.budd:Account.chills==0?Boost.chil:Boost.skip);
+					var empty = Account.buddies==0?Boost.budd:Account.chills==0?Boost.chil:Boost.skip;
+					if(callout==null || !(callout is NoBoostsCallout) || (callout as NoBoostsCallout).b!=empty) {
+						callout = new NoBoostsCallout(calloutrect,empty);
 					}
 				}
 				if(Account.hasdoubler) {

@@ -644,7 +644,7 @@ public class Tutorial : MonoBehaviour {
 			tiles[idx].transform.localRotation = Quaternion.identity;
 		}
 		
-		
+		HOTween.Kill(tiles[idx].renderer.material);
 		
 		tiles[idx].sel_count++;
 		

@@ -159,7 +159,7 @@ public class A3 : MonoBehaviour {
   {
     string event_type = "app_boot";
     Dictionary<string, object> dictionary = new Dictionary<string, object>();
-    dictionary.Add("lauch_method", resume ? "resume" : "boot");
+    dictionary.Add("launch_method", resume ? "resume" : "boot");
     dictionary.Add("pause_type", "not_available");
     dictionary.Add("time_paused_sec", Time.realtimeSinceStartup);
     AmplitudeEvent(event_type, dictionary);
@@ -263,7 +263,7 @@ public class A3 : MonoBehaviour {
     dictionary.Add("price", price);
     dictionary.Add("quantity", 1.0f);
     dictionary.Add("transaction_currency", ExchangeRate.code_set == true ? ExchangeRate.currency_code : "N/A");
-    dictionary.Add("revenue", price);
+    dictionary.Add("revenue", item_purchase_confirmed_user ? price : 0.0f);
     dictionary.Add("item_view", false);
     dictionary.Add("item_purchase", true);
     dictionary.Add("item_purchase_confirmed_user", item_purchase_confirmed_user);

@@ -11,7 +11,7 @@ public class TutorialStep {
     this.action = action == string.Empty ? "bonus_buddy" : "spell_" + action;
   }
 
-  public new string ToString()
+  public override string ToString()
   {
     return "step_" + step + "_" + action;
   }

@@ -15,7 +15,7 @@ public class Credits
 		spike = new ImageAlpha8(new Rect(rect.x, rect.y + rect.height - h * 1.02f, w * 1.05f, h * 1.05f), Resources.Load("Home/Credits-Spike", typeof(Texture2D)) as Texture2D, Const.GTwhite);
 		back = new Popup(new Rect(rect.x, rect.y, rect.width, rect.height - h));
 		titles = new PoeText[4];
-		descriptions = new RobText[7];
+		descriptions = new RobText[8];
 		var titletexts = new[] {
 			"Executive Producer:",
 			"Art:",
@@ -50,7 +50,7 @@ public class Credits
 		}
 
 		r = new Rect(rect.x + rect.width * 0.05f, rect.y + rect.height * 0.825f - h, 0, rect.height * 0.1f);
-		for (int i = 5; i < 7; i++)
+		for (int i = 5; i < 8; i++)
 		{
 			r.width = Fonts.rob.CalcSize(new GUIContent(desctexts[i])).x * Fonts.ratio.x * 0.35f;
 			descriptions[i] = new RobText(r, desctexts[i], 0.35f, 6);

@@ -87,7 +87,7 @@ public class Dialog
 		title.Draw();
 		description.Draw();
 		GUI.matrix = om;
-		ok.Draw(dow && sel == 1);
+		ok.Draw(dow && bsel);
 		if (!scalebacktoidentity)
 			GUI.matrix = Matrix4x4.identity;
 		else

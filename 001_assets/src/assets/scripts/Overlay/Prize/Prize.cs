@@ -126,7 +126,7 @@ public class Prize : Overlay
             }
         }
         returnval = Extensions.CheckButtons(ref sel, ref dow, new Rect[] { Challenges.current[0].back, Challenges.current[1].back, Challenges.current[2].back });
-        if (returnval >= 0 && Challenges.current[returnval].completed)
+        if (returnval >= 0 && Challenges.current[returnval].completed && new float[] { pref1, pref2, pref3 }[returnval] == 0)
         {
             // Complete it
             string field = "pref" + (returnval + 1).ToString();
@@ -370,6 +370,7 @@ public class Prize : Overlay
         open = true;
 
         instance.pcallout = instance.pnext = instance.pref1 = instance.pref2 = instance.pref3 = instance.p1 = instance.p2 = instance.p3 = instance.p4 = instance.p5 = instance.p6 = 0;
+        flipped = new bool[3];
 
         instance.OpenOther("p1", 0.3f);
         instance.OpenOther("p2", 0.4f);
