@@ -174,7 +174,7 @@ public class Information : Overlay
 		CloseOther ("p1");
 
 		yield return new WaitForSeconds (0.5f);
-		//let the tutorial finish loading before the coroutine stops
+		//deactivating stops Load: let the tutorial finish loading first
 		while (Tutorial.loading && !Tutorial.loaded)
 			yield return null;
 		gameObject.SetActive (false);

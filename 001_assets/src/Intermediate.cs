@@ -623,7 +623,7 @@ public class Intermediate : Overlay {
         CloseOther("p1");
         
         yield return new WaitForSeconds(0.5f);
-        //Let a scene that is loading finish before the coroutine stops
+        //Deactivating stops Load: let a scene that is loading finish first
         while ((Game.loading && !Game.loaded) || (Casual.loading && !Casual.loaded)) yield return null;
         gameObject.SetActive(false);
     }
