@@ -64,12 +64,12 @@ namespace Host
 			{
 				for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
 				{
-					string path = Path.Combine(d.FullName, "001_assets", "Resources");
+					string path = Path.Combine(d.FullName, "Assets", "Resources");
 					if (Directory.Exists(path))
 						return path;
 				}
 			}
-			throw new DirectoryNotFoundException("001_assets/Resources not found above " + AppContext.BaseDirectory);
+			throw new DirectoryNotFoundException("Assets/Resources not found above " + AppContext.BaseDirectory);
 		}
 
 		// Runs one command (tap, drag, key, type, wait, screen); returns what it prints.

@@ -92,8 +92,8 @@ static class Board
 	static string FindResources()
 	{
 		for (DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
-			if (Directory.Exists(System.IO.Path.Combine(d.FullName, "001_assets", "Resources")))
-				return System.IO.Path.Combine(d.FullName, "001_assets", "Resources");
-		throw new DirectoryNotFoundException("001_assets/Resources");
+			if (Directory.Exists(System.IO.Path.Combine(d.FullName, "Assets", "Resources")))
+				return System.IO.Path.Combine(d.FullName, "Assets", "Resources");
+		throw new DirectoryNotFoundException("Assets/Resources");
 	}
 }

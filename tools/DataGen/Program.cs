@@ -1,4 +1,4 @@
-// Data generator: writes 001_assets/Resources/{Words,Puzzles,Challenges}/*.bytes and the licence notices. Run from the repo root.
+// Data generator: writes Assets/Resources/{Words,Puzzles,Challenges}/*.bytes and the licence notices. Run from the repo root.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,7 +9,7 @@ using GameSaveData;
 
 static class DataGen
 {
-	const string RES = "001_assets/Resources/";
+	const string RES = "Assets/Resources/";
 	const string WN = "/usr/share/wordnet/";
 	const int MAX_ENTRIES = 13;
 	const int MAX_GLOSS = 80;
@@ -73,7 +73,7 @@ static class DataGen
 
 	static void Main()
 	{
-		string[] boards = Regex.Matches(File.ReadAllText("001_assets/src/assets/scripts/PuzzleList.cs"), "\"([A-Z]{13})\"")
+		string[] boards = Regex.Matches(File.ReadAllText("Assets/src/assets/scripts/PuzzleList.cs"), "\"([A-Z]{13})\"")
 			.Select(m => m.Groups[1].Value).Distinct().OrderBy(s => s, StringComparer.Ordinal).ToArray();
 		string[] dict = File.ReadAllLines("/usr/share/dict/american-english")
 			.Where(w => w.Length >= 3 && w.Length <= 24 && w.All(c => c >= 'a' && c <= 'z'))
