@@ -17,9 +17,9 @@ public sealed class GameDataSerializer : TypeModel
 
 	private static void Write(GameSaveData.PuzzleBonus instance, ProtoWriter dest)
 	{
-		if (((object)instance).GetType() != typeof(GameSaveData.PuzzleBonus))
+		if (instance.GetType() != typeof(GameSaveData.PuzzleBonus))
 		{
-			TypeModel.ThrowUnexpectedSubtype(typeof(GameSaveData.PuzzleBonus), ((object)instance).GetType());
+			TypeModel.ThrowUnexpectedSubtype(typeof(GameSaveData.PuzzleBonus), instance.GetType());
 		}
 		string answer = instance.answer;
 		if (answer != null)
@@ -38,8 +38,7 @@ public sealed class GameDataSerializer : TypeModel
 		{
 			return;
 		}
-		int[] array = indexes;
-		foreach (int index in array)
+		foreach (int index in indexes)
 		{
 			ProtoWriter.WriteFieldHeader(3, WireType.Variant, dest);
 			ProtoWriter.WriteInt32(index, dest);
@@ -48,57 +47,52 @@ public sealed class GameDataSerializer : TypeModel
 
 	private static GameSaveData.PuzzleBonus Read(GameSaveData.PuzzleBonus instance, ProtoReader source)
 	{
-		int num;
-		while ((num = source.ReadFieldHeader()) > 0)
+		int field;
+		while ((field = source.ReadFieldHeader()) > 0)
 		{
-			switch (num)
+			switch (field)
 			{
 			case 1:
 				if (instance == null)
 				{
-					GameSaveData.PuzzleBonus latest = new GameSaveData.PuzzleBonus();
-					ProtoReader.NoteObject(latest, source);
-					instance = latest;
+					instance = new GameSaveData.PuzzleBonus();
+					ProtoReader.NoteObject(instance, source);
 				}
-				string text = source.ReadString();
-				if (text != null)
+				string answer = source.ReadString();
+				if (answer != null)
 				{
-					instance.answer = text;
+					instance.answer = answer;
 				}
 				break;
 			case 2:
 				if (instance == null)
 				{
-					GameSaveData.PuzzleBonus latest2 = new GameSaveData.PuzzleBonus();
-					ProtoReader.NoteObject(latest2, source);
-					instance = latest2;
+					instance = new GameSaveData.PuzzleBonus();
+					ProtoReader.NoteObject(instance, source);
 				}
-				string text2 = source.ReadString();
-				if (text2 != null)
+				string question = source.ReadString();
+				if (question != null)
 				{
-					instance.question = text2;
+					instance.question = question;
 				}
 				break;
 			case 3:
 			{
 				if (instance == null)
 				{
-					GameSaveData.PuzzleBonus latest3 = new GameSaveData.PuzzleBonus();
-					ProtoReader.NoteObject(latest3, source);
-					instance = latest3;
+					instance = new GameSaveData.PuzzleBonus();
+					ProtoReader.NoteObject(instance, source);
 				}
 				int[] indexes = instance.indexes;
-				int num3;
 				List<int> list;
 				if (source.WireType != WireType.String)
 				{
-					num3 = source.FieldNumber;
 					list = new List<int>();
 					do
 					{
 						list.Add(source.ReadInt32());
 					}
-					while (source.TryReadFieldHeader(num3));
+					while (source.TryReadFieldHeader(field));
 				}
 				else
 				{
@@ -110,13 +104,13 @@ public sealed class GameDataSerializer : TypeModel
 					}
 					ProtoReader.EndSubItem(token, source);
 				}
-				num3 = ((indexes == null) ? 0 : indexes.Length);
-				int[] array = new int[num3 + list.Count];
-				if (num3 != 0)
+				int count = ((indexes == null) ? 0 : indexes.Length);
+				int[] array = new int[count + list.Count];
+				if (count != 0)
 				{
 					indexes.CopyTo(array, 0);
 				}
-				list.CopyTo(array, num3);
+				list.CopyTo(array, count);
 				indexes = array;
 				if (indexes != null)
 				{
@@ -127,9 +121,8 @@ public sealed class GameDataSerializer : TypeModel
 			default:
 				if (instance == null)
 				{
-					GameSaveData.PuzzleBonus latest4 = new GameSaveData.PuzzleBonus();
-					ProtoReader.NoteObject(latest4, source);
-					instance = latest4;
+					instance = new GameSaveData.PuzzleBonus();
+					ProtoReader.NoteObject(instance, source);
 				}
 				source.SkipField();
 				break;
@@ -137,17 +130,15 @@ public sealed class GameDataSerializer : TypeModel
 		}
 		if (instance == null)
 		{
-			GameSaveData.PuzzleBonus latest5 = new GameSaveData.PuzzleBonus();
-			ProtoReader.NoteObject(latest5, source);
-			instance = latest5;
+			instance = new GameSaveData.PuzzleBonus();
+			ProtoReader.NoteObject(instance, source);
 		}
 		return instance;
 	}
 
 	private static void Write(GameSaveData.ChallengeData instance, ProtoWriter dest)
 	{
-		GameSaveData.NumericData numericData = instance as GameSaveData.NumericData;
-		if (instance is GameSaveData.NumericData)
+		if (instance is GameSaveData.NumericData numericData)
 		{
 			ProtoWriter.WriteFieldHeader(100, WireType.String, dest);
 			SubItemToken token = ProtoWriter.StartSubItem(null, dest);
@@ -156,27 +147,25 @@ public sealed class GameDataSerializer : TypeModel
 		}
 		else
 		{
-			GameSaveData.RuleData ruleData = instance as GameSaveData.RuleData;
-			if (instance is GameSaveData.RuleData)
+			if (instance is GameSaveData.RuleData ruleData)
 			{
 				ProtoWriter.WriteFieldHeader(101, WireType.String, dest);
-				SubItemToken token2 = ProtoWriter.StartSubItem(null, dest);
+				SubItemToken token = ProtoWriter.StartSubItem(null, dest);
 				Write(ruleData, dest);
-				ProtoWriter.EndSubItem(token2, dest);
+				ProtoWriter.EndSubItem(token, dest);
 			}
 			else
 			{
-				GameSaveData.TwoStringData twoStringData = instance as GameSaveData.TwoStringData;
-				if (instance is GameSaveData.TwoStringData)
+				if (instance is GameSaveData.TwoStringData twoStringData)
 				{
 					ProtoWriter.WriteFieldHeader(102, WireType.String, dest);
-					SubItemToken token3 = ProtoWriter.StartSubItem(null, dest);
+					SubItemToken token = ProtoWriter.StartSubItem(null, dest);
 					Write(twoStringData, dest);
-					ProtoWriter.EndSubItem(token3, dest);
+					ProtoWriter.EndSubItem(token, dest);
 				}
-				else if (((object)instance).GetType() != typeof(GameSaveData.ChallengeData))
+				else if (instance.GetType() != typeof(GameSaveData.ChallengeData))
 				{
-					TypeModel.ThrowUnexpectedSubtype(typeof(GameSaveData.ChallengeData), ((object)instance).GetType());
+					TypeModel.ThrowUnexpectedSubtype(typeof(GameSaveData.ChallengeData), instance.GetType());
 				}
 			}
 		}
@@ -214,131 +203,111 @@ public sealed class GameDataSerializer : TypeModel
 
 	private static GameSaveData.ChallengeData Read(GameSaveData.ChallengeData instance, ProtoReader source)
 	{
-		int num;
-		while ((num = source.ReadFieldHeader()) > 0)
+		int field;
+		while ((field = source.ReadFieldHeader()) > 0)
 		{
-			switch (num)
+			switch (field)
 			{
 			case 1:
 				if (instance == null)
 				{
-					GameSaveData.ChallengeData latest = new GameSaveData.ChallengeData();
-					ProtoReader.NoteObject(latest, source);
-					instance = latest;
+					instance = new GameSaveData.ChallengeData();
+					ProtoReader.NoteObject(instance, source);
 				}
-				string text = source.ReadString();
-				if (text != null)
+				string title = source.ReadString();
+				if (title != null)
 				{
-					instance.title = text;
+					instance.title = title;
 				}
 				break;
 			case 2:
 				if (instance == null)
 				{
-					GameSaveData.ChallengeData latest2 = new GameSaveData.ChallengeData();
-					ProtoReader.NoteObject(latest2, source);
-					instance = latest2;
+					instance = new GameSaveData.ChallengeData();
+					ProtoReader.NoteObject(instance, source);
 				}
-				string text2 = source.ReadString();
-				if (text2 != null)
+				string description = source.ReadString();
+				if (description != null)
 				{
-					instance.description = text2;
+					instance.description = description;
 				}
 				break;
 			case 3:
 				if (instance == null)
 				{
-					GameSaveData.ChallengeData latest3 = new GameSaveData.ChallengeData();
-					ProtoReader.NoteObject(latest3, source);
-					instance = latest3;
+					instance = new GameSaveData.ChallengeData();
+					ProtoReader.NoteObject(instance, source);
 				}
-				string text3 = source.ReadString();
-				if (text3 != null)
+				string shortdescription = source.ReadString();
+				if (shortdescription != null)
 				{
-					instance.shortdescription = text3;
+					instance.shortdescription = shortdescription;
 				}
 				break;
 			case 4:
 			{
 				if (instance == null)
 				{
-					GameSaveData.ChallengeData latest4 = new GameSaveData.ChallengeData();
-					ProtoReader.NoteObject(latest4, source);
-					instance = latest4;
+					instance = new GameSaveData.ChallengeData();
+					ProtoReader.NoteObject(instance, source);
 				}
-				int type = source.ReadInt32();
-				instance.type = type;
+				instance.type = source.ReadInt32();
 				break;
 			}
 			case 5:
 			{
 				if (instance == null)
 				{
-					GameSaveData.ChallengeData latest5 = new GameSaveData.ChallengeData();
-					ProtoReader.NoteObject(latest5, source);
-					instance = latest5;
+					instance = new GameSaveData.ChallengeData();
+					ProtoReader.NoteObject(instance, source);
 				}
-				int category = source.ReadInt32();
-				instance.category = category;
+				instance.category = source.ReadInt32();
 				break;
 			}
 			case 100:
 			{
 				if (instance != null && !(instance is GameSaveData.NumericData))
 				{
-					ProtoReader reader = source;
-					GameSaveData.ChallengeData value = instance;
-					GameSaveData.NumericData latest7 = new GameSaveData.NumericData();
-					ProtoReader.NoteObject(latest7, source);
-					instance = (GameSaveData.ChallengeData)ProtoReader.Merge(reader, value, latest7);
+					GameSaveData.NumericData numericData = new GameSaveData.NumericData();
+					ProtoReader.NoteObject(numericData, source);
+					instance = (GameSaveData.ChallengeData)ProtoReader.Merge(source, instance, numericData);
 				}
-				GameSaveData.NumericData numericData = (GameSaveData.NumericData)instance;
 				SubItemToken token = ProtoReader.StartSubItem(source);
-				GameSaveData.NumericData numericResult = Read(numericData, source);
+				instance = Read((GameSaveData.NumericData)instance, source);
 				ProtoReader.EndSubItem(token, source);
-				instance = numericResult;
 				break;
 			}
 			case 101:
 			{
 				if (instance != null && !(instance is GameSaveData.RuleData))
 				{
-					ProtoReader reader2 = source;
-					GameSaveData.ChallengeData value2 = instance;
-					GameSaveData.RuleData latest6 = new GameSaveData.RuleData();
-					ProtoReader.NoteObject(latest6, source);
-					instance = (GameSaveData.ChallengeData)ProtoReader.Merge(reader2, value2, latest6);
+					GameSaveData.RuleData ruleData = new GameSaveData.RuleData();
+					ProtoReader.NoteObject(ruleData, source);
+					instance = (GameSaveData.ChallengeData)ProtoReader.Merge(source, instance, ruleData);
 				}
-				GameSaveData.RuleData ruleData = (GameSaveData.RuleData)instance;
-				SubItemToken token2 = ProtoReader.StartSubItem(source);
-				GameSaveData.RuleData ruleResult = Read(ruleData, source);
-				ProtoReader.EndSubItem(token2, source);
-				instance = ruleResult;
+				SubItemToken token = ProtoReader.StartSubItem(source);
+				instance = Read((GameSaveData.RuleData)instance, source);
+				ProtoReader.EndSubItem(token, source);
 				break;
 			}
 			case 102:
 			{
 				if (instance != null && !(instance is GameSaveData.TwoStringData))
 				{
-					ProtoReader reader3 = source;
-					GameSaveData.ChallengeData value3 = instance;
-					GameSaveData.TwoStringData latest8 = new GameSaveData.TwoStringData();
-					ProtoReader.NoteObject(latest8, source);
-					instance = (GameSaveData.ChallengeData)ProtoReader.Merge(reader3, value3, latest8);
+					GameSaveData.TwoStringData twoStringData = new GameSaveData.TwoStringData();
+					ProtoReader.NoteObject(twoStringData, source);
+					instance = (GameSaveData.ChallengeData)ProtoReader.Merge(source, instance, twoStringData);
 				}
-				GameSaveData.TwoStringData twoStringData = (GameSaveData.TwoStringData)instance;
-				SubItemToken token3 = ProtoReader.StartSubItem(source);
-				GameSaveData.TwoStringData twoStringResult = Read(twoStringData, source);
-				ProtoReader.EndSubItem(token3, source);
-				instance = twoStringResult;
+				SubItemToken token = ProtoReader.StartSubItem(source);
+				instance = Read((GameSaveData.TwoStringData)instance, source);
+				ProtoReader.EndSubItem(token, source);
 				break;
 			}
 			default:
 				if (instance == null)
 				{
-					GameSaveData.ChallengeData latest9 = new GameSaveData.ChallengeData();
-					ProtoReader.NoteObject(latest9, source);
-					instance = latest9;
+					instance = new GameSaveData.ChallengeData();
+					ProtoReader.NoteObject(instance, source);
 				}
 				source.SkipField();
 				break;
@@ -346,18 +315,17 @@ public sealed class GameDataSerializer : TypeModel
 		}
 		if (instance == null)
 		{
-			GameSaveData.ChallengeData latest10 = new GameSaveData.ChallengeData();
-			ProtoReader.NoteObject(latest10, source);
-			instance = latest10;
+			instance = new GameSaveData.ChallengeData();
+			ProtoReader.NoteObject(instance, source);
 		}
 		return instance;
 	}
 
 	private static void Write(GameSaveData.TwoStringData instance, ProtoWriter dest)
 	{
-		if (((object)instance).GetType() != typeof(GameSaveData.TwoStringData))
+		if (instance.GetType() != typeof(GameSaveData.TwoStringData))
 		{
-			TypeModel.ThrowUnexpectedSubtype(typeof(GameSaveData.TwoStringData), ((object)instance).GetType());
+			TypeModel.ThrowUnexpectedSubtype(typeof(GameSaveData.TwoStringData), instance.GetType());
 		}
 		int goal = instance.goal;
 		if (goal != 0)
@@ -365,50 +333,46 @@ public sealed class GameDataSerializer : TypeModel
 			ProtoWriter.WriteFieldHeader(1, WireType.Variant, dest);
 			ProtoWriter.WriteInt32(goal, dest);
 		}
-		string d = instance.d2;
-		if (d != null)
+		string d2 = instance.d2;
+		if (d2 != null)
 		{
 			ProtoWriter.WriteFieldHeader(2, WireType.String, dest);
-			ProtoWriter.WriteString(d, dest);
+			ProtoWriter.WriteString(d2, dest);
 		}
 	}
 
 	private static GameSaveData.TwoStringData Read(GameSaveData.TwoStringData instance, ProtoReader source)
 	{
-		int num;
-		while ((num = source.ReadFieldHeader()) > 0)
+		int field;
+		while ((field = source.ReadFieldHeader()) > 0)
 		{
-			switch (num)
+			switch (field)
 			{
 			case 1:
 				if (instance == null)
 				{
-					GameSaveData.TwoStringData latest = new GameSaveData.TwoStringData();
-					ProtoReader.NoteObject(latest, source);
-					instance = latest;
+					instance = new GameSaveData.TwoStringData();
+					ProtoReader.NoteObject(instance, source);
 				}
-				int goal = source.ReadInt32();
-				instance.goal = goal;
+				instance.goal = source.ReadInt32();
 				break;
 			case 2:
 				if (instance == null)
 				{
-					GameSaveData.TwoStringData latest2 = new GameSaveData.TwoStringData();
-					ProtoReader.NoteObject(latest2, source);
-					instance = latest2;
+					instance = new GameSaveData.TwoStringData();
+					ProtoReader.NoteObject(instance, source);
 				}
-				string text = source.ReadString();
-				if (text != null)
+				string d2 = source.ReadString();
+				if (d2 != null)
 				{
-					instance.d2 = text;
+					instance.d2 = d2;
 				}
 				break;
 			default:
 				if (instance == null)
 				{
-					GameSaveData.TwoStringData latest3 = new GameSaveData.TwoStringData();
-					ProtoReader.NoteObject(latest3, source);
-					instance = latest3;
+					instance = new GameSaveData.TwoStringData();
+					ProtoReader.NoteObject(instance, source);
 				}
 				source.SkipField();
 				break;
@@ -416,18 +380,17 @@ public sealed class GameDataSerializer : TypeModel
 		}
 		if (instance == null)
 		{
-			GameSaveData.TwoStringData latest4 = new GameSaveData.TwoStringData();
-			ProtoReader.NoteObject(latest4, source);
-			instance = latest4;
+			instance = new GameSaveData.TwoStringData();
+			ProtoReader.NoteObject(instance, source);
 		}
 		return instance;
 	}
 
 	private static void Write(GameSaveData.NumericData instance, ProtoWriter dest)
 	{
-		if (((object)instance).GetType() != typeof(GameSaveData.NumericData))
+		if (instance.GetType() != typeof(GameSaveData.NumericData))
 		{
-			TypeModel.ThrowUnexpectedSubtype(typeof(GameSaveData.NumericData), ((object)instance).GetType());
+			TypeModel.ThrowUnexpectedSubtype(typeof(GameSaveData.NumericData), instance.GetType());
 		}
 		int goal = instance.goal;
 		if (goal != 0)
@@ -439,43 +402,39 @@ public sealed class GameDataSerializer : TypeModel
 
 	private static GameSaveData.NumericData Read(GameSaveData.NumericData instance, ProtoReader source)
 	{
-		int num;
-		while ((num = source.ReadFieldHeader()) > 0)
+		int field;
+		while ((field = source.ReadFieldHeader()) > 0)
 		{
-			if (num != 1)
+			if (field != 1)
 			{
 				if (instance == null)
 				{
-					GameSaveData.NumericData latest = new GameSaveData.NumericData();
-					ProtoReader.NoteObject(latest, source);
-					instance = latest;
+					instance = new GameSaveData.NumericData();
+					ProtoReader.NoteObject(instance, source);
 				}
 				source.SkipField();
 				continue;
 			}
 			if (instance == null)
 			{
-				GameSaveData.NumericData latest2 = new GameSaveData.NumericData();
-				ProtoReader.NoteObject(latest2, source);
-				instance = latest2;
+				instance = new GameSaveData.NumericData();
+				ProtoReader.NoteObject(instance, source);
 			}
-			int goal = source.ReadInt32();
-			instance.goal = goal;
+			instance.goal = source.ReadInt32();
 		}
 		if (instance == null)
 		{
-			GameSaveData.NumericData latest3 = new GameSaveData.NumericData();
-			ProtoReader.NoteObject(latest3, source);
-			instance = latest3;
+			instance = new GameSaveData.NumericData();
+			ProtoReader.NoteObject(instance, source);
 		}
 		return instance;
 	}
 
 	private static void Write(GameSaveData.RuleData instance, ProtoWriter dest)
 	{
-		if (((object)instance).GetType() != typeof(GameSaveData.RuleData))
+		if (instance.GetType() != typeof(GameSaveData.RuleData))
 		{
-			TypeModel.ThrowUnexpectedSubtype(typeof(GameSaveData.RuleData), ((object)instance).GetType());
+			TypeModel.ThrowUnexpectedSubtype(typeof(GameSaveData.RuleData), instance.GetType());
 		}
 		int goal = instance.goal;
 		if (goal != 0)
@@ -493,38 +452,32 @@ public sealed class GameDataSerializer : TypeModel
 
 	private static GameSaveData.RuleData Read(GameSaveData.RuleData instance, ProtoReader source)
 	{
-		int num;
-		while ((num = source.ReadFieldHeader()) > 0)
+		int field;
+		while ((field = source.ReadFieldHeader()) > 0)
 		{
-			int goal;
-			switch (num)
+			switch (field)
 			{
 			case 1:
 				if (instance == null)
 				{
-					GameSaveData.RuleData latest = new GameSaveData.RuleData();
-					ProtoReader.NoteObject(latest, source);
-					instance = latest;
+					instance = new GameSaveData.RuleData();
+					ProtoReader.NoteObject(instance, source);
 				}
-				goal = source.ReadInt32();
-				instance.goal = goal;
+				instance.goal = source.ReadInt32();
 				break;
 			case 2:
 				if (instance == null)
 				{
-					GameSaveData.RuleData latest2 = new GameSaveData.RuleData();
-					ProtoReader.NoteObject(latest2, source);
-					instance = latest2;
+					instance = new GameSaveData.RuleData();
+					ProtoReader.NoteObject(instance, source);
 				}
-				goal = source.ReadInt32();
-				instance.rule = goal;
+				instance.rule = source.ReadInt32();
 				break;
 			default:
 				if (instance == null)
 				{
-					GameSaveData.RuleData latest3 = new GameSaveData.RuleData();
-					ProtoReader.NoteObject(latest3, source);
-					instance = latest3;
+					instance = new GameSaveData.RuleData();
+					ProtoReader.NoteObject(instance, source);
 				}
 				source.SkipField();
 				break;
@@ -532,9 +485,8 @@ public sealed class GameDataSerializer : TypeModel
 		}
 		if (instance == null)
 		{
-			GameSaveData.RuleData latest4 = new GameSaveData.RuleData();
-			ProtoReader.NoteObject(latest4, source);
-			instance = latest4;
+			instance = new GameSaveData.RuleData();
+			ProtoReader.NoteObject(instance, source);
 		}
 		return instance;
 	}
