@@ -1558,7 +1558,7 @@ public class Casual : MonoBehaviour
 		//Resets challenge complete animation
 		for (int i = 0; i < 3; i++)
 		{
-			if (Challenges.current[i].data.type == 5 || Challenges.current[i].data.type == 0)
+			if (Challenges.current[i].data.type == Type.Spell.BOARD || Challenges.current[i].data.type == Type.Score.BOARD)
 			{
 				Challenges.current[i].animated = 0;
 			}
