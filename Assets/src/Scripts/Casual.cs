@@ -101,8 +101,8 @@ public class Casual : MonoBehaviour
 		}
 		else
 		{
-			int num = length - 4;
-			return 25 * num * (num + 3);
+			int extraletters = length - 4;
+			return 25 * extraletters * (extraletters + 3);
 		}
 	}
 
@@ -496,9 +496,9 @@ public class Casual : MonoBehaviour
 						if (answer.CompareTo(words[i]) < 0)
 						{
 							words.Insert(i, answer);
-							List<string> list = new List<string>(answers.Split('\n'));
-							list.Insert(i, answer);
-							answers = string.Join("\n", list.ToArray());
+							List<string> lines = new List<string>(answers.Split('\n'));
+							lines.Insert(i, answer);
+							answers = string.Join("\n", lines.ToArray());
 							found = true;
 							break;
 						}
@@ -657,18 +657,18 @@ public class Casual : MonoBehaviour
 
 				Tile t = tiles[clicks[answer.Length - 1]];
 				Vector3 screenpos = cam.WorldToScreenPoint(t.transform.position);
-				int num = finalscore > 200 ? 200 : finalscore;
-				float height = Const.height * 0.1f * ((-2e-5f) * num * num + 8.6e-3f * num + 7.587e-1f);
+				int cappedscore = finalscore > 200 ? 200 : finalscore;
+				float height = Const.height * 0.1f * ((-2e-5f) * cappedscore * cappedscore + 8.6e-3f * cappedscore + 7.587e-1f);
 				bonuses.Add(new Bonus(finalscore, screenpos.x, (Const.height - screenpos.y) - (Const.height * 0.15f), height));
 
 				if (answer.Length >= 5)
 				{
-					Dictionary<int, int> dictionary = new Dictionary<int, int>();
+					Dictionary<int, int> tilesused = new Dictionary<int, int>();
 					for (int i = 0; i < answer.Length; i++)
 					{
-						if (!dictionary.ContainsKey(clicks[i]))
+						if (!tilesused.ContainsKey(clicks[i]))
 						{
-							dictionary.Add(clicks[i], 1);
+							tilesused.Add(clicks[i], 1);
 						}
 					}
 				}
@@ -1356,13 +1356,13 @@ public class Casual : MonoBehaviour
 
 	private int[] GetIndexesFromIndexes(int[] fromfile, int[] neworder)
 	{
-		int[] npuzzle = new int[fromfile.Length];
+		int[] nindexes = new int[fromfile.Length];
 		for (int i = 0; i < fromfile.Length; i++)
 		{
-			npuzzle[i] = neworder[fromfile[i]];
+			nindexes[i] = neworder[fromfile[i]];
 		}
 
-		return npuzzle;
+		return nindexes;
 	}
 
 	private void AnimateInTiles()
@@ -1678,11 +1678,11 @@ public class Casual : MonoBehaviour
 		SetCurrentChallenge();
 	}
 
-	private bool CheckPawnIdxInArray(int[] array, int check)
+	private bool CheckPawnIdxInArray(int[] idxs, int check)
 	{
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < idxs.Length; i++)
 		{
-			if (array[i] == check)
+			if (idxs[i] == check)
 			{
 				return true;
 			}
@@ -1932,9 +1932,9 @@ public class Casual : MonoBehaviour
 			float spacing = Fonts.poeheight * 0.1f;
 			float poelineheight = Fonts.poeheight * 0.4f;
 			float descheight = Fonts.poe.CalcSize(new GUIContent(descriptiontext)).y * descscale;
-			Vector2 temp = Fonts.poe.CalcSize(new GUIContent(buddytext));
-			float descwidth = temp.x * descscale;
-			float desclineheight = temp.y * descscale;
+			Vector2 buddysize = Fonts.poe.CalcSize(new GUIContent(buddytext));
+			float descwidth = buddysize.x * descscale;
+			float desclineheight = buddysize.y * descscale;
 
 			float boostsheight = 0;
 			foreach (Image img in GameUI.Area.boosts)
