@@ -843,12 +843,12 @@ public class Casual : MonoBehaviour
 		int lastgot = Convert.ToInt32(hashtable[save_keys[14]]);
 		for (int i = 4; i >= 0; i--)
 		{
-			int p = (int)Mathf.Pow(10, i);
-			if (lastgot >= p)
+			int pow = (int)Mathf.Pow(10, i);
+			if (lastgot >= pow)
 			{
 				bonuswords++;
 				gotbonuses[i] = true;
-				lastgot -= p;
+				lastgot -= pow;
 			}
 		}
 
@@ -886,10 +886,10 @@ public class Casual : MonoBehaviour
 			Hashtable backuphash = Account.hashtable != null ? Account.hashtable : LoadHashtableFromPlayerPrefs();
 			if (backuphash.ContainsKey(save_keys[0]))
 			{
-				int backupsize = (backuphash[save_keys[3]] as string).Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Length;
-				if (backupsize > 0)
+				int backupwords = (backuphash[save_keys[3]] as string).Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Length;
+				if (backupwords > 0)
 				{
-					Account.stats["CAS" + Convert.ToInt32(backuphash[save_keys[15]])].words += backupsize;
+					Account.stats["CAS" + Convert.ToInt32(backuphash[save_keys[15]])].words += backupwords;
 				}
 			}
 		}
@@ -1853,8 +1853,8 @@ public class Casual : MonoBehaviour
 
 		if (bringtofront)
 		{
-			Vector3 p = g.transform.position;
-			g.transform.position = new Vector3(p.x, p.y, -70);
+			Vector3 pos = g.transform.position;
+			g.transform.position = new Vector3(pos.x, pos.y, -70);
 		}
 
 		g.AddComponent<Rigidbody>();
@@ -1989,10 +1989,10 @@ public class Casual : MonoBehaviour
 			descposextra2.width = Fonts.poe.CalcSize(new GUIContent(texts[8])).x * descscale;
 			buddy[2] = new PoeText(descposextra2, texts[8], 0.4f, 0);
 
-			descheight = Const.height * 0.15f;
-			descwidth = Screen.width * 0.4f;
+			float okayheight = Const.height * 0.15f;
+			float okaywidth = Screen.width * 0.4f;
 
-			okay = new Button(new Rect(Screen.width * 0.3f, Const.height * 0.75f, descwidth, descheight), "Start Playing", 0.5f, true);
+			okay = new Button(new Rect(Screen.width * 0.3f, Const.height * 0.75f, okaywidth, okayheight), "Start Playing", 0.5f, true);
 			loaded = true;
 		}
 	}
