@@ -179,7 +179,6 @@ public class Casual : MonoBehaviour
 			x4inst.transform.localScale *= 0.525f;
 			x4inst.transform.parent = tiles[x4idx].transform;
 
-			Vector3 pos = tiles[x4idx].pos;
 			x4inst.transform.localPosition = new Vector3(0, 0, -0.2f + tiles[x4idx].transform.position.x * 0.0025f);
 		}
 
@@ -804,8 +803,7 @@ public class Casual : MonoBehaviour
 		}
 
 		string lastchunk = SecurePlayerPrefs.GetString("CASUAL_CHUNK", false);
-		Hashtable hash = Extend.Unchunk(lastchunk);
-		return hash;
+		return Extend.Unchunk(lastchunk);
 	}
 
 	private void LoadFromHashtable(Hashtable hashtable)

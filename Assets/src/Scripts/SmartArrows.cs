@@ -70,7 +70,7 @@ public class SmartArrows
 		}
 
 		// Draw arrows
-		GUI.color = (Color) Const.colr[0];
+		GUI.color = Const.colr[0];
 		left.Draw();
 		right.Draw();
 	}
