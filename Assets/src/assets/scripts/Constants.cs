@@ -205,7 +205,7 @@ public static class Const {
 		GTwhite.color = Const.colr[0];
 		
 		GTwhitedown = new Material(Const.guitex);
-		GTwhitedown.color = Const.colr[24];
+		GTwhitedown.color = Const.colr[highlighted];
 		
 		GTgrayfade = new Material(Const.guitex);
 		GTgrayfade.color = Const.colr[11];

@@ -21,7 +21,7 @@ public class Image : UI {
 	
 	public override void Draw(bool highlighted) {
 		if(highlighted) {
-			GUI.color = Const.colr[24];
+			GUI.color = Const.colr[Const.highlighted];
 			Draw();
 			GUI.color = Const.colr[0];
 		}
