@@ -244,7 +244,7 @@ public static class Const {
 		menu = new Image(
 			new Rect(
 				(menuDefX - menuScaleX) * 0.5f,
-				Mathf.Round(Const.height * 0.13376623f) * 0.1f,
+				realOffsetY * 0.1f,
 				menuScaleX,
 				menuScale
 			),
