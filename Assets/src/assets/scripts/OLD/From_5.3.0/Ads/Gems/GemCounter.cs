@@ -29,11 +29,11 @@ public class GemCounter
 		{
 			if (_gemcountstring.Length <= value.Length && value.Length > 4) {
 				var c = Const.counter;
-				float x = Fonts.rob.CalcSize(new GUIContent("8")).x * Fonts.ratio.x * c.count.multi;
-				float r = x * (value.Length - Mathf.Max(_gemcountstring.Length, 4));
+				float digitwidth = Fonts.rob.CalcSize(new GUIContent("8")).x * Fonts.ratio.x * c.count.multi;
+				float widthdif = digitwidth * (value.Length - Mathf.Max(_gemcountstring.Length, 4));
 				var area = c.area;
-				area.x -= r;
-				area.width += r;
+				area.x -= widthdif;
+				area.width += widthdif;
 				Const.counter = new GemCounter(area);
 			}
 			else if (_gemcountstring.Length > value.Length && _gemcountstring.Length > 4) {
@@ -41,11 +41,11 @@ public class GemCounter
 				while (_gemcountstring.Length - lendif < 4)
 					lendif--;
 				var c = Const.counter;
-				float x = Fonts.rob.CalcSize(new GUIContent("8")).x * Fonts.ratio.x * c.count.multi;
-				float r = x * lendif;
+				float digitwidth = Fonts.rob.CalcSize(new GUIContent("8")).x * Fonts.ratio.x * c.count.multi;
+				float widthdif = digitwidth * lendif;
 				var area = c.area;
-				area.x += r;
-				area.width -= r;
+				area.x += widthdif;
+				area.width -= widthdif;
 				Const.counter = new GemCounter(area);
 			}
 			_gemcountstring = value;
