@@ -90,8 +90,7 @@ public class A3 : MonoBehaviour {
       match_boost_skip_used = casual_mode ? -1 : 0;
       match_boost_chill_used = casual_mode ? -1 : 0;
       match_gem_earned = casual_mode ? -1 : 0;
-      System.Guid session_id = System.Guid.NewGuid();
-      active_match_session = session_id.ToString();
+      active_match_session = System.Guid.NewGuid().ToString();
     }
 
     // continue the previous casual match
@@ -205,8 +204,7 @@ public class A3 : MonoBehaviour {
   public static void ShopStart (string entry_point)
   {
     if (active_shop_session != null) return; // no nesting
-    System.Guid shop_session_id = System.Guid.NewGuid();
-    active_shop_session = shop_session_id.ToString();
+    active_shop_session = System.Guid.NewGuid().ToString();
     Timer.Start("shop_session");
     string event_type = "shop_start";
     Dictionary<string, object> dictionary = new Dictionary<string, object>();
@@ -379,8 +377,7 @@ public class A3 : MonoBehaviour {
 
   public static void AmplitudeEvent (string event_type, Dictionary<string, object> dictionary)
   {
-    Amplitude amplitude = Amplitude.Instance;
-    amplitude.logEvent(event_type, GetHeaders().MergeLeft(dictionary));
+    Amplitude.Instance.logEvent(event_type, GetHeaders().MergeLeft(dictionary));
   }
 
 }
