@@ -77,23 +77,23 @@ public class Intermediate : Overlay {
         whitemat.color = Const.colr[17];
         //Play
         float height = Const.height,width = Screen.width;
-        float minmargin = width*0.0125f,padding = height*0.11f,buttheight = padding*3f;
-        Shared.back = new Button(new Rect(minmargin,minmargin,buttheight,padding),"Back",0.4f);
+        float minmargin = width*0.0125f,buttheight = height*0.11f,buttwidth = buttheight*3f;
+        Shared.back = new Button(new Rect(minmargin,minmargin,buttwidth,buttheight),"Back",0.4f);
+        buttwidth *= 1.25f;
         buttheight *= 1.25f;
-        padding *= 1.25f;
-        Rect playrect = new Rect(width-minmargin-buttheight,height-padding-minmargin,buttheight,padding);
+        Rect playrect = new Rect(width-minmargin-buttwidth,height-buttheight-minmargin,buttwidth,buttheight);
         Shared.play = new Button(playrect,string.Empty,1f);
-        float ptitlewidth = buttheight*0.65f,ptitleheight = ptitlewidth*0.28309572f;
+        float ptitlewidth = buttwidth*0.65f,ptitleheight = ptitlewidth*0.28309572f;
         Shared.playtitle = new ImageAlpha8(new Rect(playrect.x+(playrect.width*0.65f-ptitlewidth)*0.5f,playrect.y+(playrect.height-ptitleheight)*0.5f,ptitlewidth,ptitleheight),Const.rushf,Const.GTwhite);
-        Shared.arrow = new ImageAlpha8(new Rect(width-minmargin*2f-buttheight*0.25f,height-padding-minmargin+padding*0.2f,padding*0.6f*1.0114943f,padding*0.6f),Const.arro,Const.GTwhite);        
+        Shared.arrow = new ImageAlpha8(new Rect(width-minmargin*2f-buttwidth*0.25f,height-buttheight-minmargin+buttheight*0.2f,buttheight*0.6f*1.0114943f,buttheight*0.6f),Const.arro,Const.GTwhite);        
         //Challs
         float titleheight = height*0.15f, subtitleheight = height*0.075f;
         Challs.title = new PoeText(new Rect(0,0,width,titleheight),"Ready?",0.7f);
         Challs.subtitle = new RobText(new Rect(0f,height*0.175f,width,subtitleheight),"Complete challenges to earn Gems!",0.5f);
         //Cas
-        float jotsheight = jotswidth*Fonts.ratio.x*0.6f;
+        float jotsscaledwidth = jotswidth*Fonts.ratio.x*0.6f;
         Cas.title = new PoeText(new Rect(0,0,width,titleheight),"Pick a Size",0.7f);        
-        Cas.jots = new RobText(new Rect((width-jotsheight)*0.5f,height*0.24f,jotsheight,height*0.4f),jotsstring,0.6f);
+        Cas.jots = new RobText(new Rect((width-jotsscaledwidth)*0.5f,height*0.24f,jotsscaledwidth,height*0.4f),jotsstring,0.6f);
         Cas.inprogress = new Button(new Rect(width*0.1f,height*0.84f,width*0.8f,height*0.12f),"Continue saved game instead",0.55f);
         Cas.sizes = new SizeSelect[3];
         Cas.sizes[0] = new SizeSelect(new Rect(width*0.025f,height*0.25f,width*0.3f,height*0.55f),"Short",5);
@@ -256,13 +256,13 @@ public class Intermediate : Overlay {
                 for (int i=0;i<3;++i) {
                     if (Cas.sizes[i].Check()) {
                         if (Casual.hasload) Casual.ClearSave(true);
-                        bool check = false;
+                        bool playedcasual = false;
                         foreach (KeyValuePair<string,Stats> kavp in Account.stats) {
                             if (kavp.Key.Substring(0,3)=="CAS" && kavp.Value.games>0) {
-                                check = true;
+                                playedcasual = true;
                             }
                         }
-                        if (!check) {
+                        if (!playedcasual) {
                             A3.ScreenDisplay("casual_how_to_play","intermediate_popup_casual_new_CAS"+((i+1)*5).ToString());
                         }
                         else {
@@ -317,8 +317,8 @@ public class Intermediate : Overlay {
     }
     
     public static void Refresh() {
-        string dict = "pref"+(Intermediate.Confirm.idx+1).ToString();
-        HOTween.To(instance,1f,new TweenParms().Prop(dict,1f).OnComplete(CompleteChallenge,Intermediate.Confirm.idx).OnUpdate(CheckRefreshStatus,Intermediate.Confirm.idx).Ease(EaseType.EaseOutExpo));
+        string field = "pref"+(Intermediate.Confirm.idx+1).ToString();
+        HOTween.To(instance,1f,new TweenParms().Prop(field,1f).OnComplete(CompleteChallenge,Intermediate.Confirm.idx).OnUpdate(CheckRefreshStatus,Intermediate.Confirm.idx).Ease(EaseType.EaseOutExpo));
     }
     void CheckConfirmationChallenges() {
         if (Confirm.idx==-1) {
@@ -329,8 +329,8 @@ public class Intermediate : Overlay {
         else {
             switch (Extensions.CheckButtons(ref csel,ref cdow,new Rect[]{Confirm.yesbutton.area,Confirm.nobutton.area})) {
                 case 0:
-                    string dict = "pref"+(Confirm.idx+1).ToString();
-                    HOTween.To(instance,1f,new TweenParms().Prop(dict,1f).OnComplete(CompleteChallenge,Intermediate.Confirm.idx).OnUpdate(CheckRefreshStatus,Intermediate.Confirm.idx).Ease(EaseType.EaseOutExpo));
+                    string field = "pref"+(Confirm.idx+1).ToString();
+                    HOTween.To(instance,1f,new TweenParms().Prop(field,1f).OnComplete(CompleteChallenge,Intermediate.Confirm.idx).OnUpdate(CheckRefreshStatus,Intermediate.Confirm.idx).Ease(EaseType.EaseOutExpo));
                     CloseConfirmation();
                     break;
                 case 1:
