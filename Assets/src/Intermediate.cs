@@ -381,8 +381,7 @@ public class Intermediate : Overlay {
     static void UpdateCasualScores() {
         for (int i=0;i<3;++i) {
             Rect drect = Cas.sizes[i].digitsrect;
-            string keystring = Cas.keys[i];
-            Cas.sizes[i].score = new Digits(Account.stats[keystring].highscore,drect.x,drect.y,drect.width,drect.height,2);
+            Cas.sizes[i].score = new Digits(Account.stats[Cas.keys[i]].highscore,drect.x,drect.y,drect.width,drect.height,2);
         }
     }
 

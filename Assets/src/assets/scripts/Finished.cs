@@ -518,11 +518,10 @@ public class Finished : Overlay
 			ty = Const.height*0.28f;
 			tx = (Screen.width - widthB) * 0.5f;
 			width = bdw * Fonts.ratio.x * 0.45f;
-			var scorew = scoreiw;
 			var bnidw = bndw * Fonts.ratio.x*0.45f;
 			var scorex = tx + pad + width;
 			var bnidx = scorex + pad + scoreiw;
-			f.tscore = new PoeText(new Rect(scorex,ty,scorew,tpfyo), "Score", 0.45f);
+			f.tscore = new PoeText(new Rect(scorex,ty,scoreiw,tpfyo), "Score", 0.45f);
 			f.tbonus = new PoeText(new Rect(bnidx,ty,bnidw,tpfyo), "Bonus Word", 0.45f);
 			f.row0midp = new Vector2(mid, ty + tpfyo*0.5f);
 
