@@ -65,7 +65,7 @@ public class Information : Overlay
 		if(Const.CheckMenu())
 		{
 			A3.ScreenDisplay("shop","how_to_play_popup_menu_button");
-			Shop.Open(0, 4);
+			Shop.Open(Shop.IDX.MENU, 4);
 		}
 		switch (Extensions.CheckButtons (ref sel, ref dow, totitle.area, next.area))
 		{

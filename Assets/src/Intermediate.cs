@@ -155,7 +155,7 @@ public class Intermediate : Overlay {
             case Intermediate.IDX.CHAS:
                 if (Const.counter.Check()) {
                     A3.ScreenDisplay("shop_gems","intermediate_popup_rushed_buy_gems_button");
-                    Shop.Open(2,6);
+                    Shop.Open(Shop.IDX.GEMS,6);
                 }
                 if (((Challs.advertisegold && !Account.noads)) || Challs.advertisenoboosts || Challs.advertisesale || Challs.advertisenoboostssale) {
                     if (Challs.advertisegold && Challs.callout.Check()) {
@@ -750,9 +750,9 @@ public class Intermediate : Overlay {
             Images.Post.boostareamid = Resources.Load("Boosts/Area-Mid",typeof(Texture2D)) as Texture2D;
         }
         yield return null;
-        AsyncOperation load = Application.LoadLevelAdditiveAsync(mynext==1 ? "Casual" : "Game");
+        AsyncOperation load = Application.LoadLevelAdditiveAsync(mynext==IDX.CASUAL ? "Casual" : "Game");
         yield return load;
-        if (mynext==1) Casual.loaded = true;
+        if (mynext==IDX.CASUAL) Casual.loaded = true;
         else Game.loaded = true;
     }
 }

@@ -81,11 +81,11 @@ public class Finished : Overlay
 		var touching = false;
 		if(iscasual && Const.CheckMenu()) {
 			A3.ScreenDisplay("shop",triggermode+"_finished_popup_menu_button");
-			Shop.Open(0,5);
+			Shop.Open(Shop.IDX.MENU,5);
 			return;
 		} else if(!iscasual && Const.counter.Check()) {
 			A3.ScreenDisplay("shop_gems",triggermode+"_finished_popup_menu_button");
-			Shop.Open(2,8);
+			Shop.Open(Shop.IDX.GEMS,Shop.FROM.FINISHED);
 		}
 
 		if(idx==IDX.FINAL) {
@@ -103,7 +103,7 @@ public class Finished : Overlay
 				} else if(advertisecolors) {
 					if(callout.Check()) {
 						A3.ScreenDisplay("shop_colors",triggermode+"_finished_popup_color_callout");
-						Shop.Open(3,8);
+						Shop.Open(Shop.IDX.COLO,Shop.FROM.FINISHED);
 						Shop.iscallout = true;
 						return;
 					}

@@ -86,7 +86,7 @@ public class Ready : Overlay
             return;
 
         if (Const.CheckMenu())
-            Shop.Open(0, 7);
+            Shop.Open(Shop.IDX.MENU, 7);
 
         switch (Extensions.CheckButtons(ref sel, ref dow, new Rect[]{
 			First.totitle.area, First.next.area,}))
@@ -98,7 +98,7 @@ public class Ready : Overlay
             case 1:
                 A3.ScreenDisplay("intermediate_popup_select_mode", "after_tutorial_next_button");
                 Close();
-                Intermediate.Open(2);
+                Intermediate.Open(Intermediate.IDX.MODE);
                 break;
         }
     }

@@ -81,7 +81,7 @@ public class Prize : Overlay
                 else if (advertisecolors && callout.Check())
                 {
                     A3.ScreenDisplay("shop_colors", "claim_gems_popup_callout_color");
-                    Shop.Open(3, 8);
+                    Shop.Open(Shop.IDX.COLO, 8);
                     Shop.iscallout = true;
                     return;
                 }
@@ -91,7 +91,7 @@ public class Prize : Overlay
         if (Const.counter.Check())
         {
             A3.ScreenDisplay("shop_gems", "claim_gems_buy_gems_button");
-            Shop.Open(2, 9);
+            Shop.Open(Shop.IDX.GEMS, 9);
             return;
         }
 
