@@ -191,8 +191,8 @@ public class Challenges : MonoBehaviour {
 		}
 	}
 	
-	static Challenge CreateChallengeFromData (GameSaveData.ChallengeData data, int idx, int id2) {
-		return new UseChallenge(data, idx, id2);
+	static Challenge CreateChallengeFromData (GameSaveData.ChallengeData data, int idx, int gems) {
+		return new UseChallenge(data, idx, gems);
 	}
 	
 	// Creates a new challenge instance from a GameSaveData.ChallengeData instance
@@ -269,9 +269,9 @@ public class Challenges : MonoBehaviour {
 	// Different checkers for each challenge type
 	
 	// When boosts are used
-	public static bool CheckBoosts (int idx, bool timerred, int challengeidx = 0) {
+	public static bool CheckBoosts (int type, bool timerred, int challengeidx = 0) {
 		if (!current[challengeidx].completed) {
-			if (current[challengeidx].data.type == idx) {
+			if (current[challengeidx].data.type == type) {
 				current[challengeidx].completed = true;
 			}
 		}
@@ -279,13 +279,13 @@ public class Challenges : MonoBehaviour {
 			switch (current[challengeidx].data.type) {
 				case 25: {
 					// Quick freeze during timer red
-					if (idx == 21 && timerred) {
+					if (type == 21 && timerred) {
 						current[challengeidx].completed = true;
 					}
 				} break;
 				case 24: {
 					// Quick freeze during timer yellow
-					if (idx == 22 && timerred) {
+					if (type == 22 && timerred) {
 						current[challengeidx].completed = true;
 					}
 				} break;
@@ -481,10 +481,10 @@ public class Challenges : MonoBehaviour {
 	
 	// Gets number of tiles used in the selection from the selected indices
 	static int GetTilesFromClicks (ref int[] clicks, int length) {
-		List<int> temp = new List<int>();
+		List<int> tiles = new List<int>();
 		for (int i = 0; i < length; i++) {
-			if (!temp.Contains(clicks[i])) temp.Add(clicks[i]);
+			if (!tiles.Contains(clicks[i])) tiles.Add(clicks[i]);
 		}
-		return temp.Count;
+		return tiles.Count;
 	}
 }
