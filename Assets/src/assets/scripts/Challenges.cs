@@ -199,10 +199,10 @@ public class Challenges : MonoBehaviour {
 	static Challenge CreateChallengeFromData (GameSaveData.ChallengeData data, int idx) {
 		switch (data.category) {
 			// Score ch.
-			case 0: return new ScoreChallenge(data as GameSaveData.NumericData, idx);
+			case Type.Category.SCORE: return new ScoreChallenge(data as GameSaveData.NumericData, idx);
 			
 			// Points ch.
-			case 1:
+			case Type.Category.SPELL:
 				// Create numeric spell ch.
 				if (data is GameSaveData.NumericData) {
 					return new NumericSpellChallenge(data as GameSaveData.NumericData, idx);
@@ -217,7 +217,7 @@ public class Challenges : MonoBehaviour {
 				}
 			
 			// Use ch.
-			case 3: return new UseChallenge(data, idx);
+			case Type.Category.USE: return new UseChallenge(data, idx);
 			
 			// Clear ch.
 			default:
@@ -277,15 +277,15 @@ public class Challenges : MonoBehaviour {
 		}
 		if (!current[challengeidx].completed) {
 			switch (current[challengeidx].data.type) {
-				case 25: {
+				case Type.Use.CLOSECHILL: {
 					// Quick freeze during timer red
-					if (type == 21 && timerred) {
+					if (type == Type.Use.CHILLOUT && timerred) {
 						current[challengeidx].completed = true;
 					}
 				} break;
-				case 24: {
-					// Quick freeze during timer yellow
-					if (type == 22 && timerred) {
+				case Type.Use.CLOSESKIP: {
+					// Skip during timer red
+					if (type == Type.Use.SKIP && timerred) {
 						current[challengeidx].completed = true;
 					}
 				} break;
@@ -326,10 +326,10 @@ public class Challenges : MonoBehaviour {
 		switch (data.category) {
 			// For score event challenges
 			// Only check immediately after a word
-			case 0: {
+			case Type.Category.SCORE: {
 				switch (data.type) {
-					// Week score
-					case 0: {
+					// Board score
+					case Type.Score.BOARD: {
 						// Update percentage
 						current[i].percent = (float) boardscore / (data as GameSaveData.NumericData).goal;
 						return boardscore >= (data as GameSaveData.NumericData).goal;
@@ -346,25 +346,25 @@ public class Challenges : MonoBehaviour {
 			
 			// For points spell challenges
 			// Only check immediately after a word
-			case 1: {
+			case Type.Category.SPELL: {
 				switch (data.type) {
 					// Max points
-					case 2: {
+					case Type.Spell.LONG: {
 						return answer.Length == longest.Length;
 					}
 					
 					// Max and timer red
-					case 3: {
+					case Type.Spell.CLOSE: {
 						return redtimer && isbonus;
 					}
 					
 					// Max and bigword
-					case 4: {
+					case Type.Spell.BONUS: {
 						return isbonus;
 					}
 					
 					// Word count
-					case 5: {
+					case Type.Spell.BOARD: {
 						// Update percentage
 						current[i].percent = (float) words.Count /
 											(data as GameSaveData.NumericData).goal;
@@ -372,7 +372,7 @@ public class Challenges : MonoBehaviour {
 					}
 					
 					// Freeze words
-					case 6: {
+					case Type.Spell.CHILL: {
 						// Update percentage
 						current[i].percent = (float) freezewords /
 											(data as GameSaveData.NumericData).goal;
@@ -380,7 +380,7 @@ public class Challenges : MonoBehaviour {
 					}
 					
 					// Tiles contribute tilecount times on a word
-					case 7: {
+					case Type.Spell.SAME: {
 						int[] times = new int[13];
 						
 						int max = 1;
@@ -398,28 +398,28 @@ public class Challenges : MonoBehaviour {
 					}
 					
 					// Unique tiles in word = 'goal'
-					case 8: {
+					case Type.Spell.TILES: {
 						return GetTilesFromClicks(ref clicks, answer.Length) >= (data as GameSaveData.NumericData).goal;
 					}
 					
 					// At least 'goal' letters
-					case 9: {
+					case Type.Spell.LENGTH: {
 						return answer.Length >= (data as GameSaveData.NumericData).goal;
 					}
 					
 					// 'goal' letters and rule...
-					case 11: {
+					case Type.Spell.FRUGAL: {
 						return answer.Length == (data as GameSaveData.RuleData).goal &&
 							GetTilesFromClicks(ref clicks, answer.Length) <= (data as GameSaveData.RuleData).rule;
 					}
 					
 					// Start and end with the same letter
-					case 12: {
+					case Type.Spell.LOOP: {
 						return clicks[0] == clicks[answer.Length - 1];
 					}
 					
 					// Palindrome
-					case 13: {
+					case Type.Spell.PALINDROME: {
 						return answer.Length == 5 && answer[0] == answer[4] && answer[1] == answer[3];
 					}
 					
@@ -432,10 +432,10 @@ public class Challenges : MonoBehaviour {
 			
 			// For use challenges
 			// Only check immediately after a word
-			case 3: {
+			case Type.Category.USE: {
 				switch (data.type) {
 					// Bonus Buddy Spell
-					case 23: {
+					case Type.Use.BUDDYSPELL: {
 						return bonusbuddyspelled;
 					}
 				}
@@ -447,28 +447,28 @@ public class Challenges : MonoBehaviour {
 		// Only check immediately after clear
 		if (!cleared) return false;
 		switch (data.type) {
-			// Bonus Buddy Clear
-			case 14: {
+			// Rush Clear
+			case Type.Clear.RUSH: {
 				return rushtime < ((data as GameSaveData.NumericData).goal);
 			}
 			
 			// Freezer Clear
-			case 16: {
+			case Type.Clear.CHILL: {
 				return freezewords > 0;
 			}
 			
 			// Timer red when neither the game mode nor the boosts are Rush
-			case 17: {
+			case Type.Clear.RED: {
 				return redtimer;
 			}
 			
 			// Timer yellow when neither the game mode nor the boosts are Rush
-			case 18: {
+			case Type.Clear.YELLOW: {
 				return yellowtimer;
 			}
 			
 			// Timer green when neither the game mode nor the boosts are Rush
-			case 19: {
+			case Type.Clear.GREEN: {
 				return greentimer;
 			}
 			
