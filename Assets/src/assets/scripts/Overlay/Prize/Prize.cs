@@ -106,22 +106,22 @@ public class Prize : Overlay
             returnval = Extensions.CheckButtons(ref rsel, ref rdow, new Rect[] { Challenges.current[0].refback.rect, Challenges.current[1].refback.rect, Challenges.current[2].refback.rect });
             if (returnval >= 0)
             {
-                string sceneName = "claims_gems_popup_select_mode_rushed_refresh_challenge_" + returnval;
+                string trigger = "claims_gems_popup_select_mode_rushed_refresh_challenge_" + returnval;
                 if (Account.noads)
                 {
-                    A3.ScreenDisplay("refresh_challenge_popup_gold", sceneName);
+                    A3.ScreenDisplay("refresh_challenge_popup_gold", trigger);
                     OpenConfirmation("Refresh Challenge?", "You can only refresh as often as you like!", returnval);
                 }
                 else if (Account.canrefresh)
                 {
-                    A3.ScreenDisplay("refresh_challenge_popup_free", sceneName);
+                    A3.ScreenDisplay("refresh_challenge_popup_free", trigger);
                     OpenConfirmation("Refresh Challenge?", "You can only refresh once every hour", returnval);
                 }
                 else
                 {
-                    A3.ScreenDisplay("gogold_refresh", sceneName);
+                    A3.ScreenDisplay("gogold_refresh", trigger);
                     Confirm.idx = returnval;
-                    GoGold.Open(1, sceneName);
+                    GoGold.Open(1, trigger);
                 }
             }
         }
@@ -287,22 +287,22 @@ public class Prize : Overlay
         }
 
         int idx = (int)((object[])e.parms)[0];
-        bool type = (bool)((object[])e.parms)[1];
+        bool skipped = (bool)((object[])e.parms)[1];
 
         if (!flipped[idx])
         {
-            float yo;
+            float pref;
             switch (idx)
             {
-                case 0: yo = instance.pref1; break;
-                case 1: yo = instance.pref2; break;
-                default: yo = instance.pref3; break;
+                case 0: pref = instance.pref1; break;
+                case 1: pref = instance.pref2; break;
+                default: pref = instance.pref3; break;
             }
-            if (yo > 0.5f)
+            if (pref > 0.5f)
             {
                 // Complete it
                 flipped[idx] = true;
-                Challenges.CompleteChallenge(idx, type);
+                Challenges.CompleteChallenge(idx, skipped);
 
                 if (!Challenges.current[0].completed && !Challenges.current[1].completed && !Challenges.current[2].completed)
                 {
