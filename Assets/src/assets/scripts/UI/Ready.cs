@@ -41,13 +41,13 @@ public class Ready : Overlay
         float height = Const.height;
         float width = Screen.width;
 
-        float aw = width * 0.0125f;
-        float ah = height * 0.125f;
-        float fh = ah * 3;
+        float margin = width * 0.0125f;
+        float bh = height * 0.125f;
+        float bw = bh * 3;
 
         float ty = height * 0.15f;
 
-        First.totitle = new Button(new Rect(aw, height - ah - aw, fh, ah), "Back to Title", 0.4f, true);
+        First.totitle = new Button(new Rect(margin, height - bh - margin, bw, bh), "Back to Title", 0.4f, true);
 
         First.title = new PoeText(new Rect(0, 0, width, ty), "You did it!", 0.7f, 6);
 
@@ -59,19 +59,19 @@ public class Ready : Overlay
 
         float descriptionwidth = Fonts.rob.CalcSize(new GUIContent(descriptiontext)).x * Fonts.ratio.x * 0.425f;
 
-        First.description = new RobText(new Rect(width * 0.05f, ty, descriptionwidth, height - ty - ah), descriptiontext, 0.425f, 6);
+        First.description = new RobText(new Rect(width * 0.05f, ty, descriptionwidth, height - ty - bh), descriptiontext, 0.425f, 6);
 
-        ah = height * 0.2f;
-        fh = ah * 3.5f;
+        bh = height * 0.2f;
+        bw = bh * 3.5f;
 
-        First.next = new Button(new Rect(width - aw - fh, height - ah - aw, fh, ah), string.Empty, 0.4f, true);
+        First.next = new Button(new Rect(width - margin - bw, height - bh - margin, bw, bh), string.Empty, 0.4f, true);
 
-		float arroheight = ah * 0.6f;
+		float arroheight = bh * 0.6f;
 		float arrowidth = arroheight * 1.0114943f;
 		
-		First.arrow = new ImageAlpha8(new Rect(width - aw - arrowidth - ah * 0.2f, height - ah - aw + ah * 0.2f, arrowidth, arroheight), Const.arro, Const.GTwhite);
+		First.arrow = new ImageAlpha8(new Rect(width - margin - arrowidth - bh * 0.2f, height - bh - margin + bh * 0.2f, arrowidth, arroheight), Const.arro, Const.GTwhite);
 
-		First.nexttitle = new PoeText(new Rect(width - aw - fh, height - ah - aw, fh - arrowidth, ah), "Play a Game", 0.6f, 0);
+		First.nexttitle = new PoeText(new Rect(width - margin - bw, height - bh - margin, bw - arrowidth, bh), "Play a Game", 0.6f, 0);
 
         gameObject.SetActive(false);
     }
