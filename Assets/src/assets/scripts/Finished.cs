@@ -145,10 +145,10 @@ public class Finished : Overlay
 			if(!cashed && Game.scorereward>0 && Extensions.CheckButton(ref tap.area,ref tapsel,ref tapdow)) {
 				cashed = true;
 				CloseOther("ptap");
-				var score = Game.scorereward;
-				if(Account.hasdoubler) score*=2;
-				A3.FlowInGems("score_reward","match_stop",score,System.Guid.NewGuid().ToString());
-				Account.gems += score;
+				var reward = Game.scorereward;
+				if(Account.hasdoubler) reward*=2;
+				A3.FlowInGems("score_reward","match_stop",reward,System.Guid.NewGuid().ToString());
+				Account.gems += reward;
 				CloseOther("p10");
 				p4 = p5 = p6 = p7 = p8 = p9 = 0;
 				OpenOther("p4");
@@ -194,11 +194,11 @@ public class Finished : Overlay
 			var ty = th * (Device.iPad ? 0.42f : 0.45f);
 			toggle.Switch();
 			if(toggle.leftselected) {
-				var allwordsstr = words==null?string.Empty:string.Join(" · ", words);
-				listwidth = Fonts.rob.CalcSize(new GUIContent(allwordsstr)).x;
+				var liststr = words==null?string.Empty:string.Join(" · ", words);
+				listwidth = Fonts.rob.CalcSize(new GUIContent(liststr)).x;
 				t = new Rect((Screen.width - listwidth) * 0.5f, ty, listwidth, listback.rect.height);
 				list.scaled = Fonts.Adjust(ref t, Fonts.MULTI.LIST);
-				list.val = allwordsstr;
+				list.val = liststr;
 				scroll = delta = 0f;
 			} else {
 				SwitchToFullWordList();
@@ -240,11 +240,11 @@ public class Finished : Overlay
 	{
 		var th = Const.height;
 		var ty = Device.iPad ? th * 0.42f : th * 0.45f;
-		var allwordsstr = allwords==null?string.Empty:string.Join(" · ", allwords);
-		listwidth = Fonts.rob.CalcSize(new GUIContent(allwordsstr)).x;
+		var liststr = allwords==null?string.Empty:string.Join(" · ", allwords);
+		listwidth = Fonts.rob.CalcSize(new GUIContent(liststr)).x;
 		t = new Rect((Screen.width - listwidth) * 0.5f, ty, listwidth, listback.rect.height);
 		list.scaled = Fonts.Adjust(ref t, Fonts.MULTI.LIST);
-		list.val = allwordsstr;
+		list.val = liststr;
 		scroll = delta = 0f;
 	}
 
@@ -376,12 +376,12 @@ public class Finished : Overlay
 		
 		if(gems==null) {
 			gems = new DoubleImage[5];
-			var bhw = Device.iPad ? th*0.09f : th*0.125f;
-			var bhw2 = bhw*1.1419355f;
-			tx = (tw - bhw2*5f)*0.5f;
+			var gemh = Device.iPad ? th*0.09f : th*0.125f;
+			var gemw = gemh*1.1419355f;
+			tx = (tw - gemw*5f)*0.5f;
 			var gy = th*0.5f;
 			for(var i=0; i<5; i++) {
-				gems[i] = new DoubleImage(new Rect(tx + bhw2 * i, gy, bhw2, bhw), Challenge.unfilled, Challenge.filled);
+				gems[i] = new DoubleImage(new Rect(tx + gemw * i, gy, gemw, gemh), Challenge.unfilled, Challenge.filled);
 			}
 		}
 		
@@ -398,11 +398,11 @@ public class Finished : Overlay
 		}
 
 		if(!hascalloutrect) {
-			var callouow = tw - gems[4].rect.x - gems[4].rect.width;
-			tx = tw - callouow * 0.85f;
-			callouow *= 0.8f;
-			var calloutoh = callouow * 0.5f;
-			calloutrect = new Rect(tx, tap.area.y + (tap.area.height - calloutoh) * 0.5f, callouow, calloutoh);
+			var calloutw = tw - gems[4].rect.x - gems[4].rect.width;
+			tx = tw - calloutw * 0.85f;
+			calloutw *= 0.8f;
+			var callouth = calloutw * 0.5f;
+			calloutrect = new Rect(tx, tap.area.y + (tap.area.height - callouth) * 0.5f, calloutw, callouth);
 			hascalloutrect = true;
 		}
 
@@ -470,9 +470,9 @@ public class Finished : Overlay
 
 		var tpfyo = Fonts.poeheight * 0.5f;
 		if(highscore) {
-			var tw2 = th * 0.15f;
-			var scorediw = Digits.GetDigitWidth(_score, tw2);
-			var r = new Rect(0, th*0.18f + tpfyo, tw2, tw2);
+			var scoreh = th * 0.15f;
+			var scorediw = Digits.GetDigitWidth(_score, scoreh);
+			var r = new Rect(0, th*0.18f + tpfyo, scoreh, scoreh);
 			r.x = tw*0.5f + scorediw * 0.5f + Fonts.poeheight * 0.4f;
 			rscore = new NewRecord(r);
 		}
@@ -567,8 +567,8 @@ public class Finished : Overlay
 			var twfw = Fonts.poe.CalcSize(new GUIContent("Words Found:")).x;
 			var blw = Fonts.rob.CalcSize(new GUIContent(bonus)).x;
 			var wifw = Fonts.rob.CalcSize(new GUIContent(winfo)).x;
-			var allwordsstr = words==null?string.Empty:string.Join(" · ", words);
-			listwidth = Fonts.rob.CalcSize(new GUIContent(allwordsstr)).x;
+			var liststr = words==null?string.Empty:string.Join(" · ", words);
+			listwidth = Fonts.rob.CalcSize(new GUIContent(liststr)).x;
 
 			title.val = fromgameover ? "Game Over!" : skipped ? "Board Skipped!" : "Board Cleared!";
 			next.title.val = fromgameover || gotobonus ? "Next" : Game.challreward>0 ? "Challenges" : "Next Board";
@@ -579,7 +579,7 @@ public class Finished : Overlay
 			toggle = new Toggle(new Rect(tw*0.35f,ty+listback.rect.height*1.1f,tw*0.3f,Fonts.robheight),"Found","All",true);
 			t = new Rect((tw - listwidth) * 0.5f, ty, listwidth, listback.rect.height);
 			checkwidth = tw / Fonts.ratio.x / Fonts.MULTI.LIST;
-			list = new RobText(t, allwordsstr, Fonts.MULTI.LIST);
+			list = new RobText(t, liststr, Fonts.MULTI.LIST);
 			listmidp = new Vector2(tw*0.5f, ty + listback.rect.height*0.5f);
 
 			padlock = padlock ?? new Image(new Rect(tw*0.625f,toggle.area.y+toggle.area.height-tw*0.05f,tw*0.05f,tw*0.05f*1.1428572f),Resources.Load("Lock", typeof(Texture2D)) as Texture2D);
