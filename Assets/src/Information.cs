@@ -5,7 +5,7 @@ public class Information : Overlay
 {
 	//widgets
 	public static PoeText title, nexttitle;
-	public static RobText info2;
+	public static RobText info;
 	public static DynamicTintedImage logoback, rushback;
 	public static ImageAlpha8 logofront, rushfront;
 	public static Button next, totitle;
@@ -38,7 +38,7 @@ public class Information : Overlay
 		logoback = new DynamicTintedImage (logo, Images.Pre.logoback);
 		logofront = new ImageAlpha8 (logo, Images.Pre.logofront, Const.GTwhite);
 		logomidp = logo.center;
-		info2 = new RobText (new Rect (w*0.05f, h*0.52f, w*0.9f, h*0.25f), "To play, find words (3 letters or longer) in the grid of tiles.\nEarn gems by completing challenges and scoring points.", 0.55f, 6);
+		info = new RobText (new Rect (w*0.05f, h*0.52f, w*0.9f, h*0.25f), "To play, find words (3 letters or longer) in the grid of tiles.\nEarn gems by completing challenges and scoring points.", 0.55f, 6);
 
 		float rushh = logoh*(11.0f/9.0f);
 		logo.height = rushh;
@@ -92,7 +92,7 @@ public class Information : Overlay
 		PinchAndDraw (instance.p2, logomidp, logofront.Draw);
 		PinchAndDraw (instance.p3, rushmidp, rushback.Draw);
 		PinchAndDraw (instance.p3, rushmidp, rushfront.Draw);
-		PinchAndDraw (instance.p5, info2.midp, info2.Draw);
+		PinchAndDraw (instance.p5, info.midp, info.Draw);
 		PinchAndDraw (instance.p1, totitle.midp, totitle.Draw, dow && sel == 0);
 		PinchAndDraw (instance.p3, next.midp, next.Draw, dow && sel == 1);
 		if (dow && sel == 1)
