@@ -12,7 +12,6 @@ namespace UnityEngine
 		public RectOffset padding = new RectOffset();
 		public TextAnchor alignment;
 		public bool wordWrap;
-		public int fontSize;
 
 		public GUIStyle()
 		{
@@ -25,7 +24,6 @@ namespace UnityEngine
 			padding = new RectOffset(other.padding.left, other.padding.right, other.padding.top, other.padding.bottom);
 			alignment = other.alignment;
 			wordWrap = other.wordWrap;
-			fontSize = other.fontSize;
 		}
 
 		public static GUIStyle none
@@ -38,15 +36,14 @@ namespace UnityEngine
 			}
 		}
 
-		// Line height 80 px (fontSize when set), each character half as wide as the line is high.
+		// Line height 80 px, each character half as wide as the line is high.
 		public Vector2 CalcSize(GUIContent content)
 		{
-			float h = fontSize == 0 ? FONT_LINE_HEIGHT : fontSize;
 			string[] lines = (content.text ?? string.Empty).Split('\n');
 			int longest = 0;
 			foreach (string line in lines)
 				longest = Mathf.Max(longest, line.Length);
-			return new Vector2(longest * h * 0.5f + padding.left + padding.right, lines.Length * h + padding.top + padding.bottom);
+			return new Vector2(longest * FONT_LINE_HEIGHT * 0.5f + padding.left + padding.right, lines.Length * FONT_LINE_HEIGHT + padding.top + padding.bottom);
 		}
 	}
 

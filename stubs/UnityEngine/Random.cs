@@ -3,18 +3,10 @@ namespace UnityEngine
 {
 	public static class Random
 	{
-		static int m_Seed = System.Environment.TickCount;
-		static System.Random rng = new System.Random(m_Seed);
-
-		public static int seed
-		{
-			get { return m_Seed; }
-			set { InitState(value); }
-		}
+		static System.Random rng = new System.Random(System.Environment.TickCount);
 
 		public static void InitState(int seed)
 		{
-			m_Seed = seed;
 			rng = new System.Random(seed);
 		}
 
