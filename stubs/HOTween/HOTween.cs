@@ -76,13 +76,6 @@ namespace Holoville.HOTween
 			return false;
 		}
 
-		// Forgets every tween and the driver (called by the engine stand-in's Runtime.Reset).
-		public static void Reset()
-		{
-			tweens.Clear();
-			driver = null;
-		}
-
 		static Tweener Add(Tweener t)
 		{
 			if (driver == null)
