@@ -20,11 +20,8 @@ public class Amplitude
 
 	public bool logging { get; set; }
 
-	string apiKey;
-
 	public void init(string apiKey)
 	{
-		this.apiKey = apiKey;
 	}
 
 	public void logEvent(string evt, IDictionary<string, object> properties)
