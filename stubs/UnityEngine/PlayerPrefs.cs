@@ -44,14 +44,14 @@ namespace UnityEngine
 
 		public static void Save()
 		{
-			string path = File();
+			string path = FilePath();
 			if (path == null)
 				return;
 			Directory.CreateDirectory(Path.GetDirectoryName(path));
-			System.IO.File.WriteAllText(path, JsonSerializer.Serialize(Prefs()));
+			File.WriteAllText(path, JsonSerializer.Serialize(Prefs()));
 		}
 
-		static string File()
+		static string FilePath()
 		{
 			string dir = Application.persistentDataPath;
 			return dir == null ? null : Path.Combine(dir, "PlayerPrefs.json");
@@ -60,13 +60,13 @@ namespace UnityEngine
 		// Loaded lazily, again whenever the data folder has changed.
 		static Dictionary<string, object> Prefs()
 		{
-			string path = File();
+			string path = FilePath();
 			if (prefs != null && path == loadedFrom)
 				return prefs;
 			prefs = new Dictionary<string, object>();
 			loadedFrom = path;
-			if (path != null && System.IO.File.Exists(path))
-				foreach (KeyValuePair<string, JsonElement> e in JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(System.IO.File.ReadAllText(path)))
+			if (path != null && File.Exists(path))
+				foreach (KeyValuePair<string, JsonElement> e in JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(path)))
 					prefs[e.Key] = e.Value.ValueKind == JsonValueKind.Number ? (object)e.Value.GetInt32() : e.Value.GetString();
 			return prefs;
 		}
