@@ -1,4 +1,4 @@
-// Stand-in of the Unity engine (UnityEngine): MonoBehaviour, its messages called by name (Awake, Start, Update, OnGUI, OnApplicationPause), coroutines and Invoke by name.
+// Stand-in of the Unity engine (UnityEngine): MonoBehaviour, its messages called by name (Awake, Start, Update, OnGUI), coroutines and Invoke by name.
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
