@@ -110,7 +110,7 @@ namespace UnityEngine
 				Texture2D tex = new Texture2D();
 				byte[] head = new byte[24];
 				using (FileStream s = File.OpenRead(file))
-					s.ReadExactly(head, 0, (int)System.Math.Min(24, s.Length));
+					s.ReadExactly(head, 0, (int)System.Math.Min(head.Length, s.Length));
 				if (head[1] == 'P' && head[2] == 'N' && head[3] == 'G')   // IHDR: width, height big-endian
 				{
 					tex.width = head[16] << 24 | head[17] << 16 | head[18] << 8 | head[19];
