@@ -2,9 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using HoloTween = Holoville.HOTween.HOTween;
-using HoloTweenParams = Holoville.HOTween.TweenParms;
-using HoloEaseType = Holoville.HOTween.EaseType;
+using Holoville.HOTween;
 
 public class Shop : Overlay
 {
@@ -1018,7 +1016,7 @@ public class Shop : Overlay
 			
 			Confirm.open = true;
 
-			HoloTween.To(this, 1.0f, new HoloTweenParams().Prop("confirm", 1.0f).Ease(HoloEaseType.EaseOutElastic));
+			HOTween.To(this, 1.0f, new TweenParms().Prop("confirm", 1.0f).Ease(EaseType.EaseOutElastic));
 		}
 	}
 	
@@ -1033,14 +1031,14 @@ public class Shop : Overlay
 		
 		Confirm.open = true;
 		
-		HoloTween.To(this, 1.0f, new HoloTweenParams().Prop("confirm", 1.0f).Ease(HoloEaseType.EaseOutElastic));
+		HOTween.To(this, 1.0f, new TweenParms().Prop("confirm", 1.0f).Ease(EaseType.EaseOutElastic));
 	}
 	
 	void CloseConfirmation()
 	{
 		Confirm.open = false;
 		
-		HoloTween.To(this, 0.5f, new HoloTweenParams().Prop("confirm", 0.0f).Ease(HoloEaseType.EaseOutExpo));
+		HOTween.To(this, 0.5f, new TweenParms().Prop("confirm", 0.0f).Ease(EaseType.EaseOutExpo));
 	}
 	
 	void TransitionTo(int idx_to)
@@ -1056,7 +1054,7 @@ public class Shop : Overlay
 		
 		StopCoroutine("CloseCoroutine");
 		
-		HoloTween.Kill(instance);
+		HOTween.Kill(instance);
 		if (instance.p < 1)
 		{
 			instance.p = 1;
@@ -1067,7 +1065,7 @@ public class Shop : Overlay
 		instance.CloseOther("p2");
 		yield return new WaitForSeconds(0.05f);
 		instance.CloseOther("p3");
-		if (idx == IDX.STAT && next != IDX.STAT) HoloTween.To(instance, 1, new HoloTweenParams().Prop("pstats", 0).Ease(HoloEaseType.EaseOutExpo));
+		if (idx == IDX.STAT && next != IDX.STAT) HOTween.To(instance, 1, new TweenParms().Prop("pstats", 0).Ease(EaseType.EaseOutExpo));
 		yield return new WaitForSeconds(0.05f);
 		instance.CloseOther("p4");
 		yield return new WaitForSeconds(0.05f);
@@ -1121,7 +1119,7 @@ public class Shop : Overlay
 		
 		if (showstats)
 		{
-			HoloTween.To(instance, 1, new HoloTweenParams().Prop("pstats", 1).Ease(HoloEaseType.EaseOutExpo).OnComplete(delegate() { pstats = 1; }));
+			HOTween.To(instance, 1, new TweenParms().Prop("pstats", 1).Ease(EaseType.EaseOutExpo).OnComplete(delegate() { pstats = 1; }));
 		}
 		
 		yield return new WaitForSeconds(0.1f);
@@ -1335,7 +1333,7 @@ public class Shop : Overlay
 	{
 		instance.StopCoroutine("CloseCoroutine");
 		if (!Const.counter.visible) Const.counter.Appear();
-		if (HoloTween.IsTweening(instance)) HoloTween.Kill(instance);
+		if (HOTween.IsTweening(instance)) HOTween.Kill(instance);
 		instance.p = 0.001f;
 		instance.p1 = instance.p2 = instance.p3 = instance.p4 = instance.p5 = instance.p6 = instance.p7 = instance.p8 = instance.p9 = 0;
 		isfrom = from;
@@ -1370,9 +1368,9 @@ public class Shop : Overlay
 			if (Information.open || (isfrom == 3 || isfrom == 1 || isfrom == 5 || isfrom == 11 || isfrom == 0)) Const.counter.Fade();
 		}
 		
-		if (HoloTween.IsTweening(instance))
+		if (HOTween.IsTweening(instance))
 		{
-			HoloTween.Kill(instance);
+			HOTween.Kill(instance);
 		}
 		instance.p = instance.p1 = instance.p2 = instance.p3 = instance.p4 = instance.p5 = instance.p6 = 1;
 		instance.StopCoroutine("Transition");
