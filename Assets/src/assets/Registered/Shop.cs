@@ -415,20 +415,20 @@ public class Shop : Overlay
 	{
 		if (!open) return;
 
-		if (!Confirm.open && idx != 2 && Const.counter.Check())
+		if (!Confirm.open && idx != IDX.GEMS && Const.counter.Check())
 		{
 			string action;
 			switch (idx)
 			{
-				case 1: { action = "shop_boosts_buy_gems_button"; gotoboosts = true; } break;
-				case 3: { action = "shop_colors_buy_gems_button"; gotocolors = true; } break;
-				case 4: { action = "shop_deals_buy_gems_button"; gotodeals = true; } break;
+				case IDX.BOOS: { action = "shop_boosts_buy_gems_button"; gotoboosts = true; } break;
+				case IDX.COLO: { action = "shop_colors_buy_gems_button"; gotocolors = true; } break;
+				case IDX.OFFE: { action = "shop_deals_buy_gems_button"; gotodeals = true; } break;
 				default: { action = "shop_buy_gems_button"; } break;
 			}
 			
 			A3.ScreenDisplay("shop_gems", action);
 			
-			next = 2;
+			next = IDX.GEMS;
 			StopCoroutine("Transition");
 			StartCoroutine("Transition");
 			return;
@@ -461,7 +461,7 @@ public class Shop : Overlay
 		
 		if (!Confirm.open && Extensions.CheckButton(ref backbutton.area, ref backbuttonsel, ref backbuttondown))
 		{
-			if (idx == 0)
+			if (idx == IDX.MENU)
 			{
 				A3.ScreenDisplay(GetSource(), "shop_back_button");
 				Close(false);
@@ -689,7 +689,7 @@ public class Shop : Overlay
 						A3.ScreenDisplay("shop_deals", "shop_gems_sale");
 						
 						gotogems = true;
-						next = 4;
+						next = IDX.OFFE;
 
 						StopCoroutine("Transition");
 						StartCoroutine("Transition");
@@ -815,10 +815,10 @@ public class Shop : Overlay
 			{
 				if (Confirm.idx == -1)
 				{
-					gotoboosts = idx == 1;
-					gotocolors = idx == 3;
-					next = 2;
-					A3.ScreenDisplay("shop_gems", "shop_" + (idx == 1 ? "boosts" : "colors") + "_out_of_gems_buy_button");
+					gotoboosts = idx == IDX.BOOS;
+					gotocolors = idx == IDX.COLO;
+					next = IDX.GEMS;
+					A3.ScreenDisplay("shop_gems", "shop_" + (idx == IDX.BOOS ? "boosts" : "colors") + "_out_of_gems_buy_button");
 					
 					StopCoroutine("Transition");
 					StartCoroutine("Transition");
@@ -1351,7 +1351,7 @@ public class Shop : Overlay
 		instance.OpenOther("p5", 1 * 0.7f);
 		instance.OpenOther("p6", 1 * 0.8f);
 		
-		if (idx == 0)
+		if (idx == IDX.MENU)
 		{
 			instance.OpenOther("p7", 1 * 0.9f);
 			instance.OpenOther("p8", 1 * 1);
@@ -1393,7 +1393,7 @@ public class Shop : Overlay
 		CloseOther("p6");
 		Tween(0);
 		
-		if (idx == 0)
+		if (idx == IDX.MENU)
 		{
 			yield return new WaitForSeconds(0.1f);
 			CloseOther("p7");
