@@ -630,16 +630,16 @@ public class Shop : Overlay
 					OpenConfirmation(title, description, 20 + pick, price, "boosts", "shop_boosts_buy_" + boost.id);
 				}
 
-				bool bothbuddys = Boosts.buddonsale && Extensions.CheckButton(ref Boosts.buddsale.rect, ref Boosts.buddsel, ref Boosts.budddow);
-				bool batsss = !bothbuddys && Boosts.chilonsale && Extensions.CheckButton(ref Boosts.chilsale.rect, ref Boosts.chilsel, ref Boosts.childow);
-				bool katsss = !bothbuddys && !batsss && Boosts.skiponsale && Extensions.CheckButton(ref Boosts.skipsale.rect, ref Boosts.skipsel, ref Boosts.skipdow);
+				bool buddsaletapped = Boosts.buddonsale && Extensions.CheckButton(ref Boosts.buddsale.rect, ref Boosts.buddsel, ref Boosts.budddow);
+				bool chilsaletapped = !buddsaletapped && Boosts.chilonsale && Extensions.CheckButton(ref Boosts.chilsale.rect, ref Boosts.chilsel, ref Boosts.childow);
+				bool skipsaletapped = !buddsaletapped && !chilsaletapped && Boosts.skiponsale && Extensions.CheckButton(ref Boosts.skipsale.rect, ref Boosts.skipsel, ref Boosts.skipdow);
 				
-				if (bothbuddys || batsss || katsss)
+				if (buddsaletapped || chilsaletapped || skipsaletapped)
 				{
 					gotoboosts = true;
 					next = IDX.OFFE;
 
-					A3.ScreenDisplay("shop_deals", bothbuddys ? "shop_boosts_buddy_sale_button" : batsss ? "shop_boosts_chill_sale_button" : "shop_boosts_skip_sale_button");
+					A3.ScreenDisplay("shop_deals", buddsaletapped ? "shop_boosts_buddy_sale_button" : chilsaletapped ? "shop_boosts_chill_sale_button" : "shop_boosts_skip_sale_button");
 					
 					StopCoroutine("Transition");
 					StartCoroutine("Transition");
