@@ -91,25 +91,18 @@ public class Shop : Overlay
 		
 		float h2 = height * 0.075f;
 		float y2 = height * 0.25f;
-		IconButton ibutton;
 		
-		ibutton = new IconButton(new Rect(x, y2, w, y), "Boosts", 0.45f, Resources.Load("Shop/Icons/Boosts", typeof(Texture2D)) as Texture2D);
-		Menu.boosts = ibutton;
+		Menu.boosts = new IconButton(new Rect(x, y2, w, y), "Boosts", 0.45f, Resources.Load("Shop/Icons/Boosts", typeof(Texture2D)) as Texture2D);
 
-		ibutton = new IconButton(new Rect(x, y2 + (y * 1.125f), w, y), "Buy Gems", 0.45f, Challenge.filled);
-		Menu.gems = ibutton;
+		Menu.gems = new IconButton(new Rect(x, y2 + (y * 1.125f), w, y), "Buy Gems", 0.45f, Challenge.filled);
 		
-		ibutton = new IconButton(new Rect(x, y2 + (y * 2.25f), w, y), "Colors", 0.45f, Resources.Load("Shop/Icons/Colors", typeof(Texture2D)) as Texture2D);
-		Menu.colors = ibutton;
+		Menu.colors = new IconButton(new Rect(x, y2 + (y * 2.25f), w, y), "Colors", 0.45f, Resources.Load("Shop/Icons/Colors", typeof(Texture2D)) as Texture2D);
 		
-		ibutton = new IconButton(new Rect(x, y2 + (y * 3.375f), w, y), "Daily Deals", 0.45f, Resources.Load("Shop/Icons/Offers", typeof(Texture2D)) as Texture2D);
-		Menu.offers = ibutton;
+		Menu.offers = new IconButton(new Rect(x, y2 + (y * 3.375f), w, y), "Daily Deals", 0.45f, Resources.Load("Shop/Icons/Offers", typeof(Texture2D)) as Texture2D);
 
-		ibutton = new IconButton(new Rect(x, y2 + (y * 4.5f), w, y), "Stats", 0.45f, Resources.Load("Shop/Icons/Stats", typeof(Texture2D)) as Texture2D);
-		Menu.stats = ibutton;
+		Menu.stats = new IconButton(new Rect(x, y2 + (y * 4.5f), w, y), "Stats", 0.45f, Resources.Load("Shop/Icons/Stats", typeof(Texture2D)) as Texture2D);
 
-		ibutton = new IconButton(new Rect(x, y2 + (y * 5.625f), w, y), "Home", 0.45f, Resources.Load("Shop/Icons/Home", typeof(Texture2D)) as Texture2D);
-		Menu.home = ibutton;
+		Menu.home = new IconButton(new Rect(x, y2 + (y * 5.625f), w, y), "Home", 0.45f, Resources.Load("Shop/Icons/Home", typeof(Texture2D)) as Texture2D);
 		
 		Boosts.title = new PoeText(new Rect(0, 0, width, h), "Boosts", 0.7f);
 
