@@ -1423,8 +1423,8 @@ public class Shop : Overlay
 		Stat.R statr;
 		float width = Screen.width;
 		float height = Const.height;
-		x0 = (float) width * 0.5f;
-		w0 = (float) width * 0.3f;
+		x0 = width * 0.5f;
+		w0 = width * 0.3f;
 		i = 0;
 		
 		foreach (string s in Account.stats.Keys)
