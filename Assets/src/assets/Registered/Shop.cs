@@ -1336,19 +1336,19 @@ public class Shop : Overlay
 		instance.Tween(1);
 		open = true;
 		
-		instance.OpenOther("p1", 1 * 0.3f);
-		instance.OpenOther("p2", 1 * 0.4f);
-		instance.OpenOther("p3", 1 * 0.5f);
+		instance.OpenOther("p1", 0.3f);
+		instance.OpenOther("p2", 0.4f);
+		instance.OpenOther("p3", 0.5f);
 
-		instance.OpenOther("p4", 1 * 0.6f);
-		instance.OpenOther("p5", 1 * 0.7f);
-		instance.OpenOther("p6", 1 * 0.8f);
+		instance.OpenOther("p4", 0.6f);
+		instance.OpenOther("p5", 0.7f);
+		instance.OpenOther("p6", 0.8f);
 		
 		if (idx == IDX.MENU)
 		{
-			instance.OpenOther("p7", 1 * 0.9f);
-			instance.OpenOther("p8", 1 * 1);
-			instance.OpenOther("p9", 1 * 1.1f);
+			instance.OpenOther("p7", 0.9f);
+			instance.OpenOther("p8", 1);
+			instance.OpenOther("p9", 1.1f);
 		}
 	}
 	
