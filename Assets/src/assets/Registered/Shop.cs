@@ -1856,7 +1856,7 @@ public class Shop : Overlay
 		}
 		else
 		{
-			yield return new WaitForSeconds((System.DateTime.Now.AddDays(1).Date.Ticks - System.DateTime.Now.Ticks) / 10000000);
+			yield return new WaitForSeconds((System.DateTime.Now.AddDays(1).Date.Ticks - System.DateTime.Now.Ticks) / TimeSpan.TicksPerSecond);
 			SetDealsForAppropriateDay();
 		}
 	}
