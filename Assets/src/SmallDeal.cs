@@ -24,7 +24,7 @@ public class BoostTypeDeal : SmallDeal
 
 	public BoostTypeDeal (int dealidx) : base(1, dealidx)
 	{
-		this.boosttypeidx = dealidx - 10;
+		this.boosttypeidx = dealidx - Shop.Items.SKIPDEAL;
 
 		Boost b = Boost.AtIndex(boosttypeidx);
 		
@@ -53,7 +53,7 @@ public class BoostPackDeal : SmallDeal
 {
 	public BoostPackDeal (int dealidx) : base(1, dealidx)
 	{
-		int q = dealidx == 13 ? 5 : 20;
+		int q = dealidx == Shop.Items.PACKDEAL1 ? 5 : 20;
 		string s = "of each\nboost";
 		
 		float iw = area.width * .26f;
@@ -100,7 +100,7 @@ public class GemDeal : SmallDeal
 			};
 		}
 		
-		int g = dealidx - 6;
+		int g = dealidx - Shop.Items.GEMDEAL1;
 
 		Texture2D icon = icons[g];
 		Vector2 ratio = ratios[g];
