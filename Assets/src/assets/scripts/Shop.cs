@@ -195,9 +195,9 @@ public class BoardGameAd : Deal {
     r.y += r.height*0.5f;
     r.height = Fonts.robheight;
     items.Add(new RobText(r,"$16.99",0.6f,6));
-    float width = area.width*0.9f*0.14473684f;
-    float stepx = area.width*0.05f;
-    button = new Image(new Rect(area.x+stepx,area.y+area.height-stepx-width,area.width*0.9f,width),Resources.Load("Shop/Deals/Ads/Amazon",typeof(Texture2D)) as Texture2D);
+    float height = area.width*0.9f*0.14473684f;
+    float margin = area.width*0.05f;
+    button = new Image(new Rect(area.x+margin,area.y+area.height-margin-height,area.width*0.9f,height),Resources.Load("Shop/Deals/Ads/Amazon",typeof(Texture2D)) as Texture2D);
     buttonarea = Deal.buttonrect[3];
   }
   public override void Draw () {
