@@ -81,13 +81,13 @@ public class MegaDeal : TitledBigDeal {
     float y = area.y + Deal.heightoverbuttonbig * 0.13f;
     items.Add(new PoeText(new Rect(x,y,w1,Fonts.poeheight*0.9f), "20", 0.7f, 6 ));
     items.Add(new RobText(new Rect(x+w-w2,y,w2,Fonts.poeheight), "of each boost",ratio,6));
-    float ch = area.width*0.3f;
-    float ci = ch*1.0622407f;
+    float iw = area.width*0.3f;
+    float ih = iw*1.0622407f;
     y += Fonts.poeheight * 0.75f;
-    items.Add(new Image(new Rect(area.x+area.width*0.55f,y,ch,ci),Boost.chil.icon));
-    items.Add(new Image(new Rect(area.x+area.width*0.35f,y,ch,ci),Boost.skip.icon));
-    items.Add(new Image(new Rect(area.x+area.width*0.15f,y,ch,ci),Boost.budd.icon));
-    y += ci*1.25f;
+    items.Add(new Image(new Rect(area.x+area.width*0.55f,y,iw,ih),Boost.chil.icon));
+    items.Add(new Image(new Rect(area.x+area.width*0.35f,y,iw,ih),Boost.skip.icon));
+    items.Add(new Image(new Rect(area.x+area.width*0.15f,y,iw,ih),Boost.budd.icon));
+    y += ih*1.25f;
     items.Add(new PoeText(new Rect(area.x,y,area.width,Fonts.poeheight*0.35f), "Plus All Colors!",0.35f, 6 ));
     float si = area.width*0.25f;
     Deal.RequireColorTex();
@@ -117,36 +117,36 @@ public class BigBoostTypeDeal : TitledBigDeal {
     float y = area.y + Deal.heightoverbuttonbig * 0.2f;
     items.Add(new PoeText(new Rect(area.x+x,y,w1,Deal.heightoverbuttonsmall), "50", 0.9f, b.colidx ));
     items.Add(new PoeText(new Rect(area.x+x+w-w2,y,w2,Deal.heightoverbuttonsmall), t, 0.4f, b.colidx ));
-    float si = area.width*0.6f;
-    float se = si*1.0622407f;
-    items.Add(new Image(new Rect(area.x+(area.width-si)*0.5f,area.y+Deal.heightoverbuttonbig*0.95f-se,si,se),b.icon));
+    float iw = area.width*0.6f;
+    float ih = iw*1.0622407f;
+    items.Add(new Image(new Rect(area.x+(area.width-iw)*0.5f,area.y+Deal.heightoverbuttonbig*0.95f-ih,iw,ih),b.icon));
   }
 }
 
 public class BigPackDeal : TitledBigDeal {
   public BigPackDeal() : base("Really Big Pack!",6,24,Deal.heightoverbuttonbig * 0.25f) {
     float w1 = Fonts.poe.CalcSize(new GUIContent("50")).x*Fonts.ratio.x*0.75f;
-    float si = area.width*0.325f;
-    float se = si*1.0622407f;
-    float w = w1 + si + Fonts.poeheight * 0.1f;
+    float iw = area.width*0.325f;
+    float ih = iw*1.0622407f;
+    float w = w1 + iw + Fonts.poeheight * 0.1f;
     float x = area.x + (area.width - w)*0.5f;
-    float xi = x+w-si;
+    float xi = x+w-iw;
     float y = area.y + Deal.heightoverbuttonbig * 0.3f;
     float h = Fonts.poeheight*0.75f;
     float p = Fonts.poeheight*0.725f;
     float h2 = Fonts.poeheight*0.225f;
     items.Add(new PoeText(new Rect(x,y,w1,h), "50", 0.75f, 19 ));
-    items.Add(new Image(new Rect(xi,y,si,se),Boost.chil.icon));
+    items.Add(new Image(new Rect(xi,y,iw,ih),Boost.chil.icon));
     y += p;
     items.Add(new PoeText(new Rect(area.x,y-Deal.heightoverbuttonbig*0.025f,area.width,Deal.heightoverbuttonbig*0.125f), "+", 0.75f, 6 ));
     y += h2;
     items.Add(new PoeText(new Rect(x,y,w1,h), "50", 0.75f, 26 ));
-    items.Add(new Image(new Rect(xi,y,si,se),Boost.skip.icon));
+    items.Add(new Image(new Rect(xi,y,iw,ih),Boost.skip.icon));
     y += p;
     items.Add(new PoeText(new Rect(area.x,y-Deal.heightoverbuttonbig*0.025f,area.width,Deal.heightoverbuttonbig*0.125f), "+", 0.75f, 6 ));
     y += h2;
     items.Add(new PoeText(new Rect(x,y,w1,h), "50", 0.75f, 18 ));
-    items.Add(new Image(new Rect(xi,y,si,se),Boost.budd.icon));
+    items.Add(new Image(new Rect(xi,y,iw,ih),Boost.budd.icon));
   }
 }
 
