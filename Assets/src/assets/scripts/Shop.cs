@@ -73,14 +73,14 @@ public class AllColorsDeal : TitledBigDeal {
 
 public class MegaDeal : TitledBigDeal {
   public MegaDeal() : base("Mega Pack!",26,20) {
-    float ratio = Device.iPad ? 0.4f : 0.45f;
+    float ts = Device.iPad ? 0.4f : 0.45f;
     float w1 = Fonts.poe.CalcSize(new GUIContent("20")).x*Fonts.ratio.x*0.7f;
-    float w2 = Fonts.rob.CalcSize(new GUIContent("of each boost")).x*Fonts.ratio.x*ratio;
+    float w2 = Fonts.rob.CalcSize(new GUIContent("of each boost")).x*Fonts.ratio.x*ts;
     float w = w1 + w2 + Fonts.poeheight * 0.05f;
     float x = area.x + (area.width - w)*0.5f;
     float y = area.y + Deal.heightoverbuttonbig * 0.13f;
     items.Add(new PoeText(new Rect(x,y,w1,Fonts.poeheight*0.9f), "20", 0.7f, 6 ));
-    items.Add(new RobText(new Rect(x+w-w2,y,w2,Fonts.poeheight), "of each boost",ratio,6));
+    items.Add(new RobText(new Rect(x+w-w2,y,w2,Fonts.poeheight), "of each boost",ts,6));
     float iw = area.width*0.3f;
     float ih = iw*1.0622407f;
     y += Fonts.poeheight * 0.75f;
