@@ -356,7 +356,7 @@ public class Game : MonoBehaviour {
 					
 					A3.FlowOutBoosts("buddies", "boost_buddy");
 					--Account.buddies;
-					QuickCheckBoosts(20);
+					QuickCheckBoosts(Type.Use.BONUSBUDDY);
 					GameUI.Item.bonusbuddy.count.val = Account.buddies.ToString();
 					GameUI.Item.bonusbuddy.count.multi = Account.buddies < 10 ? 0.4f : Account.buddies < 100 ? 0.35f : Account.buddies < 1000 ? 0.3f :0.275f;
 				} else {
@@ -380,7 +380,7 @@ public class Game : MonoBehaviour {
 					
 					A3.FlowOutBoosts("chills", "boost_chill");
 					--Account.chills;
-					QuickCheckBoosts(21);
+					QuickCheckBoosts(Type.Use.CHILLOUT);
 					GameUI.Item.chillout.count.val = Account.chills.ToString();
 					GameUI.Item.chillout.count.multi = Account.chills < 10 ? 0.4f : Account.chills < 100 ? 0.35f : Account.chills < 1000 ? 0.3f :0.275f;
 				} else {
@@ -406,7 +406,7 @@ public class Game : MonoBehaviour {
 					}
 					
 					A3.ScreenDisplay("rushed_finished_popup_board_complete", "rushed_skip_button");
-					QuickCheckBoosts(22);
+					QuickCheckBoosts(Type.Use.SKIP);
 					NextBoard(true);
 					GameUI.Item.boardskip.count.val = Account.skips.ToString();
 					GameUI.Item.boardskip.count.multi = Account.skips < 10 ? 0.4f : Account.skips < 100 ? 0.35f : Account.skips < 1000 ? 0.3f :0.275f;
