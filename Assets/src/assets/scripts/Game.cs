@@ -594,7 +594,7 @@ public class Game : MonoBehaviour {
 				
 				if(freezetime < 0) {
 					foreach(Challenge c in Challenges.current)
-						if(!c.completed && c.data.type == (int) Type.Spell.CHILL)
+						if(!c.completed && c.data.type == Type.Spell.CHILL)
 							HOTween.To(c, 1f, new TweenParms().Prop("animated", 0f).Ease(EaseType.EaseOutExpo));
 					
 					freezewords = 0;
@@ -1335,7 +1335,7 @@ public class Game : MonoBehaviour {
 
 	private void Next() {
 		for(int i = 0; i < 3; i++)
-			if(Challenges.current[i].data.type == (int) Type.Score.BOARD || Challenges.current[i].data.type == (int) Type.Spell.BOARD)
+			if(Challenges.current[i].data.type == Type.Score.BOARD || Challenges.current[i].data.type == Type.Spell.BOARD)
 				Challenges.current[i].animated = 0;
 		
 		StopCoroutine("CheckIfInARush");
