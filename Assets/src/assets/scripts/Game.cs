@@ -196,7 +196,7 @@ public class Game : MonoBehaviour {
 		
 		ReadFile();
 		
-		float z = 22f;
+		float inity = 22f;
 		
 		float x = GameUI.Area.top.rect.x + (GameUI.Area.top.rect.width - GameUI.Area.boosts[0].rect.width) * 0.5f;
 		float initx = cam.ScreenToWorldPoint(new Vector3(x, 0f, 0f)).x - 9.9f;
@@ -205,11 +205,11 @@ public class Game : MonoBehaviour {
 		
 		for(int i = 0; i < tiles.Length; i++) {
 			if(i == 4 || i == 9) {
-				z -= 5.65f;
+				inity -= 5.65f;
 				initx -= hex_width * (i - (i == 4 ? -1 : 4)) - radius_w;
 			}
 			
-			tiles[i] = new Tile(new Vector2(initx + hex_width * i, z), puzzle[i]);
+			tiles[i] = new Tile(new Vector2(initx + hex_width * i, inity), puzzle[i]);
 			tiles[i].game_object.layer = 8;
 			tiles[i].child.layer = 8;
 		}
