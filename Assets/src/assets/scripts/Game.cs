@@ -1249,7 +1249,7 @@ public class Game : MonoBehaviour {
 
 	private void AnimateInTiles() {
 		cam.enabled = true;
-		float time = 0;
+		float totalanim = 0;
 
 		foreach(int i in animate_in_sequence) {
 			Tile t = tiles[i];
@@ -1259,9 +1259,9 @@ public class Game : MonoBehaviour {
 			Vector3 pos = t.pos;
 			t.transform.Translate(new Vector3(-w, 0f, 0f));
 			
-			HOTween.To(t.transform, 1.0f, new TweenParms().Prop("position", pos).Ease(EaseType.EaseOutQuint).Delay(time));
+			HOTween.To(t.transform, 1.0f, new TweenParms().Prop("position", pos).Ease(EaseType.EaseOutQuint).Delay(totalanim));
 			
-			time += 0.1f;
+			totalanim += 0.1f;
 		}
 		
 		prush = 0f;
