@@ -823,22 +823,22 @@ public class Game : MonoBehaviour {
 					
 					clearedbonusletters = true;
 					
-					float f1 = Fonts.tbonuswidth;
-					float f2 = Fonts.rob.CalcSize(new GUIContent(bonus)).x * (Device.iPad ? 0.5f : 0.6f) * Fonts.ratio.x;
+					float tw = Fonts.tbonuswidth;
+					float answerw = Fonts.rob.CalcSize(new GUIContent(bonus)).x * (Device.iPad ? 0.5f : 0.6f) * Fonts.ratio.x;
 					
-					float i = h * 0.07910959f;
-					float b = h * 0.07f;
+					float texw = h * 0.07910959f;
+					float checkh = h * 0.07f;
 					
-					GameUI.Item.bonuscheck = new ImageAlpha8(new Rect(GameUI.Area.left.rect.width + (GameUI.Area.top.rect.width - GameUI.Area.boosts[0].rect.width + f2 + f1) * 0.5f, h * 0.9f, i, b), ColorPicker.checkmarktex, Challenge.greenmat);
+					GameUI.Item.bonuscheck = new ImageAlpha8(new Rect(GameUI.Area.left.rect.width + (GameUI.Area.top.rect.width - GameUI.Area.boosts[0].rect.width + answerw + tw) * 0.5f, h * 0.9f, texw, checkh), ColorPicker.checkmarktex, Challenge.greenmat);
 					Rect r2 = GameUI.Item.bonuscheck.rect;
-					r2.x -= f2 * 1.05f;
-					r2.width = f2;
+					r2.x -= answerw * 1.05f;
+					r2.width = answerw;
 					r2.height = h * 0.1f;
 					
 					GameUI.Text.bonus = new RobText(r2, bonus, Device.iPad ? 0.5f : 0.6f, 6);
 					
-					r2.x -= f1 * 1.05f;
-					r2.width = f1;
+					r2.x -= tw * 1.05f;
+					r2.width = tw;
 					
 					GameUI.Text.bonustitle = new PoeText(r2, "Bonus:", Device.iPad ? 0.35f : 0.4f, 6);
 				}
