@@ -1188,25 +1188,25 @@ public class Game : MonoBehaviour {
 		
 		string bonusquestion = p.challenges[bonusidx].question;
 
-		int j = bonusquestion.IndexOf('"');
+		int quoteidx = bonusquestion.IndexOf('"');
 
-		if(j >= 0) {
-			bonusquestion = bonusquestion.Substring(0, j) + "“" + bonusquestion.Substring(j + 1);
-			j = bonusquestion.LastIndexOf('"');
-			bonusquestion = bonusquestion.Substring(0, j) + "”" + bonusquestion.Substring(j + 1);
+		if(quoteidx >= 0) {
+			bonusquestion = bonusquestion.Substring(0, quoteidx) + "“" + bonusquestion.Substring(quoteidx + 1);
+			quoteidx = bonusquestion.LastIndexOf('"');
+			bonusquestion = bonusquestion.Substring(0, quoteidx) + "”" + bonusquestion.Substring(quoteidx + 1);
 		}
 
 		string bq = bonusquestion + " (" + bonus.Length.ToString() + ")";
 		
-		float f1 = Fonts.tbonuswidth;
-		float f2 = Fonts.rob.CalcSize(new GUIContent(bq)).x * (Device.iPad ? 0.5f : 0.6f) * Fonts.ratio.x;
+		float tw = Fonts.tbonuswidth;
+		float questionw = Fonts.rob.CalcSize(new GUIContent(bq)).x * (Device.iPad ? 0.5f : 0.6f) * Fonts.ratio.x;
 		
-		Rect r = new Rect(GameUI.Area.left.rect.width + (GameUI.Area.top.rect.width - GameUI.Area.boosts[0].rect.width) * 0.5f - (f2 - f1) * 0.5f, h * 0.9f, f2, h * 0.1f);
+		Rect r = new Rect(GameUI.Area.left.rect.width + (GameUI.Area.top.rect.width - GameUI.Area.boosts[0].rect.width) * 0.5f - (questionw - tw) * 0.5f, h * 0.9f, questionw, h * 0.1f);
 		
 		GameUI.Text.bonus = new RobText(r, bq, Device.iPad ? 0.5f : 0.6f, 6);
 		
-		r.x -= f1 * 1.05f;
-		r.width = f1;
+		r.x -= tw * 1.05f;
+		r.width = tw;
 		
 		GameUI.Text.bonustitle = new PoeText(r, "Bonus:", Device.iPad ? 0.35f : 0.4f, 6);
 
