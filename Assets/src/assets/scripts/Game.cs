@@ -1306,8 +1306,8 @@ public class Game : MonoBehaviour {
 		HOTween.Shake(tiles[idx].transform, 1f, "localRotation", Quaternion.Euler(0f, CoinToss() ? -30f : 30f, (CoinToss() ? -1 : 1) * Random.Range(5f, 7.5f)), 10, 0.75f);
 		
 		if(answer.Length > 1) {
-			int l = clicks[answer.Length - 2];
-			tiles[l].renderer.material.color = l == x4idx ? Const.colr[16].ToColor() : l == x2idx ? Const.colr[4].ToColor() : l == bbidx && bbinst != null ? Const.colr[18].ToColor() : Const.GTbutton.color;
+			int selidx = clicks[answer.Length - 2];
+			tiles[selidx].renderer.material.color = selidx == x4idx ? Const.colr[16].ToColor() : selidx == x2idx ? Const.colr[4].ToColor() : selidx == bbidx && bbinst != null ? Const.colr[18].ToColor() : Const.GTbutton.color;
 		}
 	}
 	
@@ -1387,7 +1387,7 @@ public class Game : MonoBehaviour {
 				avails.Add(i);
 		}
 		
-		int ox4 = x4idx;
+		int oldx4idx = x4idx;
 		
 		if(avails.Count > 0) {
 			x4idx = avails[avails.Count == 1 ? 0 : Random.Range(0, avails.Count)];
@@ -1410,14 +1410,14 @@ public class Game : MonoBehaviour {
 			Invoke("Dropx4", 0.2f);
 		}
 		
-		int oldidx = x2idx;
+		int oldx2idx = x2idx;
 		
 		do
 			x2idx = Random.Range(0, 13);
-		while(x2idx == oldidx || x2idx == x4idx || x2idx == bbidx);
+		while(x2idx == oldx2idx || x2idx == x4idx || x2idx == bbidx);
 
 		for(int i = 0; i < tiles.Length; i++) {
-			HOTween.To(tiles[i].transform, new[] {x2idx, oldidx, x4idx, ox4, bbidx}.Has(i) ? 0.5f : Random.Range(0.75f, 1.25f), new TweenParms().Prop("rotation", new Vector3(0f, (tiles[i].flipped ? 180f : 360f), 0f), true).Ease(EaseType.EaseInOutElastic).OnUpdate(ChangeTextWhenUpsideDown, new object[] {i, puzzle[i]}));
+			HOTween.To(tiles[i].transform, new[] {x2idx, oldx2idx, x4idx, oldx4idx, bbidx}.Has(i) ? 0.5f : Random.Range(0.75f, 1.25f), new TweenParms().Prop("rotation", new Vector3(0f, (tiles[i].flipped ? 180f : 360f), 0f), true).Ease(EaseType.EaseInOutElastic).OnUpdate(ChangeTextWhenUpsideDown, new object[] {i, puzzle[i]}));
 			tiles[i].flipped = tiles[i].flipped ? false : tiles[i].flipped;
 		}
 
