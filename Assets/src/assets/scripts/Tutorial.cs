@@ -227,8 +227,8 @@ public class Tutorial : MonoBehaviour {
 			if(Extensions.CheckButton(ref GameUI.Item.bonusbuddy.image.rect, ref bsel, ref bdow)) {
 				bbinst = PlacePawn(Pawns.bb, 0);
 				string bq = "the first month of the year (" + sequence[IDX.JANU].Length + ")";
-				float f2 = Fonts.rob.CalcSize(new GUIContent(bq)).x * 0.6f * Fonts.ratio.x;
-				Rect r = new Rect((w - f2 + Fonts.tbonuswidth) * 0.5f, h * 0.9f, f2, h * 0.1f);
+				float questionw = Fonts.rob.CalcSize(new GUIContent(bq)).x * 0.6f * Fonts.ratio.x;
+				Rect r = new Rect((w - questionw + Fonts.tbonuswidth) * 0.5f, h * 0.9f, questionw, h * 0.1f);
 				GameUI.Text.bonus = new RobText(r, bq, 0.6f, 6);
 				r.x -= Fonts.tbonuswidth * 1.05f;
 				r.width = Fonts.tbonuswidth;
@@ -555,20 +555,20 @@ public class Tutorial : MonoBehaviour {
 		
 		Vector3 p = cam.WorldToScreenPoint(tiles[idx].transform.position);
 		
-		Rect x = rtip;
+		Rect tip = rtip;
 		
-		x.x =p.x;
-		x.y = Screen.height-p.y;
+		tip.x =p.x;
+		tip.y = Screen.height-p.y;
 		
-		Rect y = rhand;
+		Rect hand = rhand;
 		
-		y.x = p.x;
-		y.y = Screen.height-p.y+rtip.height;
+		hand.x = p.x;
+		hand.y = Screen.height-p.y+rtip.height;
 		
 		if(handtween != null)
 			handtween.Kill();
 		
-		handtween = HOTween.To(this, 0.6f, new TweenParms().Prop("rhand", y).Prop("rtip", x).Ease(EaseType.EaseOutCirc));
+		handtween = HOTween.To(this, 0.6f, new TweenParms().Prop("rhand", hand).Prop("rtip", tip).Ease(EaseType.EaseOutCirc));
 	}
 	
 	public void StartTutorial() {
