@@ -267,10 +267,10 @@ public static class GameUI
 		GameUI.Item.casualcircles[0] = new Image( r, Images.Pre.casualcircle);
 
 		h = (GameUI.Item.casualbar.rect.width-r.width*3.0f)/3.0f + r.width;
-		for( int dsfi = 1 ; dsfi < 4 ; dsfi++ )
+		for( int i = 1 ; i < 4 ; i++ )
 		{
 			r.x += h;
-			GameUI.Item.casualcircles[dsfi] = new Image( r, dsfi == 3 ?
+			GameUI.Item.casualcircles[i] = new Image( r, i == 3 ?
 					Images.Pre.casualspiked : Images.Pre.casualcircle );
 		}
 
