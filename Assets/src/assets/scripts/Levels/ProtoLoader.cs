@@ -10,11 +10,9 @@ public static class ProtoLoader {
         TextAsset asset = (TextAsset) Resources.Load (resourcePath , typeof(TextAsset));
         if (asset == null) return default(T);
 
-        T obj = default(T);
         using (MemoryStream stream = new MemoryStream(asset.bytes))
         {
-            obj = (T) m_serializer.Deserialize(stream, null, typeof(T));
+            return (T) m_serializer.Deserialize(stream, null, typeof(T));
         }
-        return obj;
     }
 }
