@@ -105,11 +105,11 @@ public class Challenge
 				Challenges.doubled = (receiveddouble = Account.hasdoubler);
 				if (Account.hasdoubler)
 				{
-					DoubleImage obj = ui[4] as DoubleImage;
-					float num = obj.rect.x + obj.rect.width * 0.5f;
-					float num2 = obj.rect.y + obj.rect.height * 0.6f;
-					float num3 = back.width * 0.14f;
-					x2 = new X2(new Rect(num, num2, num3, num3));
+					DoubleImage diamond = ui[4] as DoubleImage;
+					float left = diamond.rect.x + diamond.rect.width * 0.5f;
+					float top = diamond.rect.y + diamond.rect.height * 0.6f;
+					float size = back.width * 0.14f;
+					x2 = new X2(new Rect(left, top, size, size));
 				}
 			}
 		}
@@ -134,61 +134,61 @@ public class Challenge
 		}
 		this.gems = gems;
 		animated = (percent = 0f);
-		back = new Rect(x + (float)idx * (width + gap), y, width, height);
-		ImageAlpha8 item = new ImageAlpha8(new Rect(back.x, y, height * 0.030721966f, height), side, Const.GTdark);
-		ImageAlpha8 item2 = new ImageAlpha8(new Rect(back.x + item.rect.width, y, width - item.rect.width * 2f, height), mid, Const.GTdark);
-		ImageAlpha8 item3 = new ImageAlpha8(new Rect(back.x + width, y, 0f - item.rect.width, height), side, Const.GTdark);
+		back = new Rect(x + idx * (width + gap), y, width, height);
+		ImageAlpha8 leftside = new ImageAlpha8(new Rect(back.x, y, height * 0.030721966f, height), side, Const.GTdark);
+		ImageAlpha8 middle = new ImageAlpha8(new Rect(back.x + leftside.rect.width, y, width - leftside.rect.width * 2f, height), mid, Const.GTdark);
+		ImageAlpha8 rightside = new ImageAlpha8(new Rect(back.x + width, y, 0f - leftside.rect.width, height), side, Const.GTdark);
 		midp = back.center;
-		PoeText item4 = new PoeText(new Rect(back.x, back.y + back.height * 0.01f, back.width, back.height * 0.19f), data.title, Device.iPad ? 0.5f : 0.6f, 6);
-		float num = back.height * 0.25f;
-		float num2 = num * 1.1419355f;
-		DoubleImage item5 = new DoubleImage(new Rect(back.x + (back.width - num2) * 0.5f, back.y + back.height - num * 1.075f, num2, num), unfilled, filled);
-		taptocollect = new PoeText(new Rect(back.x + back.width * 0.55f, item5.rect.y, back.width * 0.425f, item5.rect.height), "TAP TO COLLECT", 0.325f, 0);
-		ui = new List<UI>(new UI[5] { item, item2, item3, item4, item5 });
+		PoeText title = new PoeText(new Rect(back.x, back.y + back.height * 0.01f, back.width, back.height * 0.19f), data.title, Device.iPad ? 0.5f : 0.6f, 6);
+		float gemh = back.height * 0.25f;
+		float gemw = gemh * 1.1419355f;
+		DoubleImage diamond = new DoubleImage(new Rect(back.x + (back.width - gemw) * 0.5f, back.y + back.height - gemh * 1.075f, gemw, gemh), unfilled, filled);
+		taptocollect = new PoeText(new Rect(back.x + back.width * 0.55f, diamond.rect.y, back.width * 0.425f, diamond.rect.height), "TAP TO COLLECT", 0.325f, 0);
+		ui = new List<UI>(new UI[5] { leftside, middle, rightside, title, diamond });
 		if (gems > 0)
 		{
-			DoubleImage item6 = new DoubleImage(new Rect(back.x + (back.width - num2) * 0.5f - num2 * 0.5f, back.y + back.height - num * 1.075f, num2, num), unfilled, filled);
+			DoubleImage diamond2 = new DoubleImage(new Rect(back.x + (back.width - gemw) * 0.5f - gemw * 0.5f, back.y + back.height - gemh * 1.075f, gemw, gemh), unfilled, filled);
 			if (gems == 1)
 			{
-				item5.rect.x += num2 * 0.25f;
-				item6.rect.x += num2 * 0.25f;
+				diamond.rect.x += gemw * 0.25f;
+				diamond2.rect.x += gemw * 0.25f;
 			}
-			ui.Add(item6);
+			ui.Add(diamond2);
 		}
 		if (gems > 1)
 		{
-			ui.Insert(4, new DoubleImage(new Rect(back.x + (back.width - num2) * 0.5f + num2 * 0.5f, back.y + back.height - num * 1.075f, num2, num), unfilled, filled));
+			ui.Insert(4, new DoubleImage(new Rect(back.x + (back.width - gemw) * 0.5f + gemw * 0.5f, back.y + back.height - gemh * 1.075f, gemw, gemh), unfilled, filled));
 		}
-		num = back.height * 0.2f;
-		Rect rect = new Rect(back.x + back.width - num * 0.95f, back.y - num * 0.05f, num, num);
+		float refsize = back.height * 0.2f;
+		Rect rect = new Rect(back.x + back.width - refsize * 0.95f, back.y - refsize * 0.05f, refsize, refsize);
 		refback = new ImageAlpha8(rect, rback, Const.GTwhite);
 		reffront = new ImageAlpha8(rect, rfront, Const.GTbutton);
 		refmid = refback.rect.center;
-		float num3 = Mathf.Round((float)Screen.width * 0.1875f);
-		float num4 = (float)Const.height * 0.77f - Fonts.histheight;
-		num2 = num3 * 0.87f;
-		num = num4 * 0.32f;
-		float num5 = (num4 - num * 3f) * 0.4f;
-		Rect rect2 = new Rect(num3 * 0.1f, (float)Const.height * 0.15f + (num + num5) * (float)idx, num2, num);
-		Rect pos = rect2;
-		pos.height = num2 * 0.06853583f;
+		float colw = Mathf.Round(Screen.width * 0.1875f);
+		float colh = Const.height * 0.77f - Fonts.histheight;
+		float sumw = colw * 0.87f;
+		float sumh = colh * 0.32f;
+		float sumgap = (colh - sumh * 3f) * 0.4f;
+		Rect sumrect = new Rect(colw * 0.1f, Const.height * 0.15f + (sumh + sumgap) * idx, sumw, sumh);
+		Rect pos = sumrect;
+		pos.height = sumw * 0.06853583f;
 		stopfront = new TintedImage(pos, sbar, gemmat.color, false);
 		stopback = new ImageAlpha8(pos, sbar, Const.GTdark);
 		pos.y += pos.height;
-		pos.height = rect2.height - pos.height * 2f;
+		pos.height = sumrect.height - pos.height * 2f;
 		sback = new ImageAlpha8(pos, Const.pixl, Const.GTwhite);
-		pos.height = (0f - num2) * 0.06853583f;
-		pos.y = rect2.y + rect2.height;
+		pos.height = (0f - sumw) * 0.06853583f;
+		pos.y = sumrect.y + sumrect.height;
 		sbottom = new ImageAlpha8(pos, sbar, Const.GTwhite);
 		pos = sback.rect;
 		pos.x += pos.width * 0.15f;
 		pos.width *= 0.8f;
 		pos.height += stopback.rect.height;
 		summary = new RobText(pos, data.title + " " + data.shortdescription, Fonts.MULTI.SUMMARY, 6);
-		pos = rect2;
+		pos = sumrect;
 		pos.width *= 0.2f;
 		pos.height = pos.width * 0.8757062f;
-		pos.y += (rect2.height - pos.height) * 0.5f;
+		pos.y += (sumrect.height - pos.height) * 0.5f;
 		pos.x -= pos.width * 0.5f;
 		summarydiamond = new DoubleImage(pos, unfilled, filled);
 		if (gems > 0)
@@ -239,20 +239,20 @@ public class Challenge
 	{
 		if (completed)
 		{
-			int num = 0;
-			while (num < 4)
+			int i = 0;
+			while (i < 4)
 			{
-				ui[num].Draw();
-				num++;
+				ui[i].Draw();
+				i++;
 			}
-			while (num < 5 + gems)
+			while (i < 5 + gems)
 			{
-				(ui[num] as DoubleImage).Draw(completed);
-				num++;
+				(ui[i] as DoubleImage).Draw(completed);
+				i++;
 			}
-			for (; num < ui.Count; num++)
+			for (; i < ui.Count; i++)
 			{
-				ui[num].Draw();
+				ui[i].Draw();
 			}
 			taptocollect.Draw();
 			if (receiveddouble)
@@ -367,11 +367,11 @@ public class Challenge
 
 	public void AddNumberWithDescriptor(float y, int number, string descriptor, float wordwidth, float w, int colidx)
 	{
-		float num = Fonts.poe.CalcSize(new GUIContent(number.ToString())).x * Fonts.ratio.x;
-		float num2 = wordwidth * (float)Fonts.MULTI.CHPOE;
-		float num3 = num + num2 + numberspacing;
-		float x = back.x + (w - num3) * 0.5f;
-		ui.Add(new PoeText(new Rect(x, y, num, back.height * 0.25f), number.ToString(), 1f, colidx));
-		ui.Add(new PoeText(new Rect(x + num3 - num2, y, num2, back.height * 0.25f), descriptor, Fonts.MULTI.CHPOE, colidx));
+		float numberw = Fonts.poe.CalcSize(new GUIContent(number.ToString())).x * Fonts.ratio.x;
+		float wordw = wordwidth * Fonts.MULTI.CHPOE;
+		float totalw = numberw + wordw + numberspacing;
+		float x = back.x + (w - totalw) * 0.5f;
+		ui.Add(new PoeText(new Rect(x, y, numberw, back.height * 0.25f), number.ToString(), 1f, colidx));
+		ui.Add(new PoeText(new Rect(x + totalw - wordw, y, wordw, back.height * 0.25f), descriptor, Fonts.MULTI.CHPOE, colidx));
 	}
 }
