@@ -201,23 +201,22 @@ public class Challenge
 				summarydiamond3 = new DoubleImage(pos, unfilled, filled);
 			}
 		}
-		int category = data.category;
-		if (category != 1)
+		if (data.category != Type.Category.SPELL)
 		{
 			return;
 		}
 		switch (data.type)
 		{
-		case 2:
-		case 4:
-		case 12:
+		case Type.Spell.LONG:
+		case Type.Spell.BONUS:
+		case Type.Spell.LOOP:
 			AddRobDescription(new Rect(back.x + back.width * 0.1f, back.y, back.width * 0.8f, back.height * 0.8f), data.description);
 			break;
-		case 3:
+		case Type.Spell.CLOSE:
 			AddRobDescription(new Rect(back.x + back.width * 0.1f, back.y + back.height * 0.225f, back.width * 0.8f, back.height * 0.225f), data.description);
 			ui.Add(new PoeText(new Rect(back.x + back.width * 0.1f, back.y + back.height * 0.45f, back.width * 0.8f, Fonts.poeheight * 0.6f), "Red", 0.6f, 17));
 			break;
-		case 13:
+		case Type.Spell.PALINDROME:
 			AddNumberWithDescriptor(back.y + back.height * 0.3f, 5, "letter\npalindrome", GetWordWidth("palindrome"));
 			break;
 		}

@@ -5,7 +5,7 @@ public class ClearChallenge : Challenge
 	public ClearChallenge(GameSaveData.NumericData data, int idx)
 		: base(data, idx)
 	{
-		string text = ((data.type == 14) ? "seconds" : "words");
+		string text = ((data.type == Type.Clear.RUSH) ? "seconds" : "words");
 		AddRobDescription(new Rect(back.x, back.y + back.height * 0.225f, back.width, back.height * 0.2f), data.description);
 		AddNumberWithDescriptor(back.y + back.height * 0.4f, data.goal, text, GetWordWidth(text));
 	}
@@ -15,7 +15,7 @@ public class ClearChallenge : Challenge
 	{
 		switch (data.type)
 		{
-		case 16:
+		case Type.Clear.CHILL:
 		{
 			float num = back.width * 0.35f;
 			float num2 = back.width * 0.35f * 1.0622407f;
@@ -24,15 +24,15 @@ public class ClearChallenge : Challenge
 			AddPoeDescription(new Rect(back.x + back.width * 0.05f, back.y + back.height * 0.4f, back.width * 0.55f, back.height * 0.1f), "Chill Out", Boost.chil.colidx);
 			break;
 		}
-		case 17:
+		case Type.Clear.RED:
 			AddRobDescription(new Rect(back.x + back.width * 0.1f, back.y + back.height * 0.225f, back.width * 0.8f, back.height * 0.225f), data.description);
 			ui.Add(new PoeText(new Rect(back.x + back.width * 0.1f, back.y + back.height * 0.45f, back.width * 0.8f, Fonts.poeheight * 0.6f), "Red", 0.6f, 17));
 			break;
-		case 18:
+		case Type.Clear.YELLOW:
 			AddRobDescription(new Rect(back.x + back.width * 0.1f, back.y + back.height * 0.225f, back.width * 0.8f, back.height * 0.225f), data.description);
 			ui.Add(new PoeText(new Rect(back.x + back.width * 0.1f, back.y + back.height * 0.45f, back.width * 0.8f, Fonts.poeheight * 0.6f), "Yellow", 0.6f, 7));
 			break;
-		case 19:
+		case Type.Clear.GREEN:
 			AddRobDescription(new Rect(back.x + back.width * 0.1f, back.y + back.height * 0.225f, back.width * 0.8f, back.height * 0.225f), data.description);
 			ui.Add(new PoeText(new Rect(back.x + back.width * 0.1f, back.y + back.height * 0.45f, back.width * 0.8f, Fonts.poeheight * 0.6f), "Green", 0.6f, 4));
 			break;

@@ -7,23 +7,23 @@ public class NumericSpellChallenge : Challenge
 	{
 		switch (data.type)
 		{
-		case 9:
+		case Type.Spell.LENGTH:
 			AddNumberWithDescriptor(back.y + back.height * 0.225f, data.goal, "letter\nword", GetWordWidth("letter"));
 			AddRobDescription(new Rect(back.x, back.y + back.height * 0.5f, back.width, back.height * 0.2f), data.description);
 			break;
-		case 8:
+		case Type.Spell.TILES:
 			AddRobDescription(new Rect(back.x, back.y + back.height * 0.225f, back.width, back.height * 0.2f), data.description);
 			AddNumberWithDescriptor(back.y + back.height * 0.4f, data.goal, "tiles", GetWordWidth("tiles"));
 			break;
-		case 10:
+		case Type.Spell.MULTI:
 			AddRobDescription(new Rect(back.x, back.y + back.height * 0.225f, back.width, back.height * 0.2f), data.description);
 			ui.Add(new PoeText(new Rect(back.x, back.y + back.height * 0.4f, back.width, back.height * 0.25f), "x" + data.goal, 1f, 6));
 			break;
-		case 7:
+		case Type.Spell.SAME:
 			AddRobDescription(new Rect(back.x, back.y + back.height * 0.225f, back.width, back.height * 0.2f), data.description);
 			AddNumberWithDescriptor(back.y + back.height * 0.4f, data.goal, "times", GetWordWidth("times"));
 			break;
-		case 6:
+		case Type.Spell.CHILL:
 		{
 			float num = back.width * 0.35f;
 			float num2 = back.width * 0.35f * 1.0622407f;

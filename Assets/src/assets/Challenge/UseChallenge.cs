@@ -18,12 +18,12 @@ public class UseChallenge : Challenge
 		Boost boost;
 		switch (data.type)
 		{
-		case 20:
-		case 23:
+		case Type.Use.BONUSBUDDY:
+		case Type.Use.BUDDYSPELL:
 			boost = Boost.budd;
 			break;
-		case 21:
-		case 25:
+		case Type.Use.CHILLOUT:
+		case Type.Use.CLOSECHILL:
 			boost = Boost.chil;
 			break;
 		default:
@@ -35,12 +35,12 @@ public class UseChallenge : Challenge
 		ui.Add(new Image(new Rect(back.x + back.width * 0.625f, back.y + (back.height * 0.85f - num2) * 0.5f, num, num2), boost.icon));
 		switch (data.type)
 		{
-		case 20:
-		case 21:
-		case 22:
+		case Type.Use.BONUSBUDDY:
+		case Type.Use.CHILLOUT:
+		case Type.Use.SKIP:
 			AddPoeDescription(new Rect(back.x + back.width * 0.05f, back.y + back.height * 0.3f, back.width * 0.55f, back.height * 0.2f), boost.title, boost.colidx);
 			break;
-		case 23:
+		case Type.Use.BUDDYSPELL:
 			AddPoeDescription(new Rect(back.x + back.width * 0.05f, back.y + back.height * 0.2f, back.width * 0.55f, back.height * 0.2f), boost.title, boost.colidx);
 			AddRobDescription(new Rect(back.x + back.width * 0.05f, back.y + back.height * 0.3f, back.width * 0.55f, back.height * 0.35f), data.description, boost.colidx);
 			break;
