@@ -5,9 +5,9 @@ public class ClearChallenge : Challenge
 	public ClearChallenge(GameSaveData.NumericData data, int idx)
 		: base(data, idx)
 	{
-		string text = ((data.type == Type.Clear.RUSH) ? "seconds" : "words");
+		string descriptor = ((data.type == Type.Clear.RUSH) ? "seconds" : "words");
 		AddRobDescription(new Rect(back.x, back.y + back.height * 0.225f, back.width, back.height * 0.2f), data.description);
-		AddNumberWithDescriptor(back.y + back.height * 0.4f, data.goal, text, GetWordWidth(text));
+		AddNumberWithDescriptor(back.y + back.height * 0.4f, data.goal, descriptor, GetWordWidth(descriptor));
 	}
 
 	public ClearChallenge(GameSaveData.ChallengeData data, int idx)
@@ -17,9 +17,9 @@ public class ClearChallenge : Challenge
 		{
 		case Type.Clear.CHILL:
 		{
-			float num = back.width * 0.35f;
-			float num2 = back.width * 0.35f * 1.0622407f;
-			ui.Add(new Image(new Rect(back.x + back.width * 0.625f, back.y + (back.height * 0.85f - num2) * 0.5f, num, num2), Boost.chil.icon));
+			float iconw = back.width * 0.35f;
+			float iconh = back.width * 0.35f * 1.0622407f;
+			ui.Add(new Image(new Rect(back.x + back.width * 0.625f, back.y + (back.height * 0.85f - iconh) * 0.5f, iconw, iconh), Boost.chil.icon));
 			AddRobDescription(new Rect(back.x + back.width * 0.05f, back.y + back.height * 0.3f, back.width * 0.55f, back.height * 0.1f), data.description, Boost.chil.colidx);
 			AddPoeDescription(new Rect(back.x + back.width * 0.05f, back.y + back.height * 0.4f, back.width * 0.55f, back.height * 0.1f), "Chill Out", Boost.chil.colidx);
 			break;

@@ -25,9 +25,9 @@ public class NumericSpellChallenge : Challenge
 			break;
 		case Type.Spell.CHILL:
 		{
-			float num = back.width * 0.35f;
-			float num2 = back.width * 0.35f * 1.0622407f;
-			ui.Add(new Image(new Rect(back.x + back.width * 0.625f, back.y + (back.height * 0.85f - num2) * 0.5f, num, num2), Boost.chil.icon));
+			float iconw = back.width * 0.35f;
+			float iconh = back.width * 0.35f * 1.0622407f;
+			ui.Add(new Image(new Rect(back.x + back.width * 0.625f, back.y + (back.height * 0.85f - iconh) * 0.5f, iconw, iconh), Boost.chil.icon));
 			AddNumberWithDescriptor(back.y + back.height * 0.2f, data.goal, "words", GetWordWidth("words"), back.width * 0.625f, Boost.chil.colidx);
 			AddRobDescription(new Rect(back.x + back.width * 0.05f, back.y + back.height * 0.45f, back.width * 0.175f, back.height * 0.2f), "in a", Boost.chil.colidx);
 			AddPoeDescription(new Rect(back.x + back.width * 0.225f, back.y + back.height * 0.45f, back.width * 0.375f, back.height * 0.2f), "Chill Out", Boost.chil.colidx);

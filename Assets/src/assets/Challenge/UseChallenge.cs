@@ -6,9 +6,9 @@ public class UseChallenge : Challenge
 		: base(data, idx, id2)
 	{
 		Boost budd = Boost.budd;
-		float num = back.width * 0.35f;
-		float num2 = back.width * 0.35f * 1.0622407f;
-		ui.Add(new Image(new Rect(back.x + back.width * 0.625f, back.y + (back.height * 0.85f - num2) * 0.5f, num, num2), budd.icon));
+		float iconw = back.width * 0.35f;
+		float iconh = back.width * 0.35f * 1.0622407f;
+		ui.Add(new Image(new Rect(back.x + back.width * 0.625f, back.y + (back.height * 0.85f - iconh) * 0.5f, iconw, iconh), budd.icon));
 		AddPoeDescription(new Rect(back.x + back.width * 0.05f, back.y + back.height * 0.3f, back.width * 0.55f, back.height * 0.2f), budd.title.Replace(" ", "\n"), budd.colidx);
 	}
 
@@ -30,9 +30,9 @@ public class UseChallenge : Challenge
 			boost = Boost.skip;
 			break;
 		}
-		float num = back.width * 0.35f;
-		float num2 = back.width * 0.35f * 1.0622407f;
-		ui.Add(new Image(new Rect(back.x + back.width * 0.625f, back.y + (back.height * 0.85f - num2) * 0.5f, num, num2), boost.icon));
+		float iconw = back.width * 0.35f;
+		float iconh = back.width * 0.35f * 1.0622407f;
+		ui.Add(new Image(new Rect(back.x + back.width * 0.625f, back.y + (back.height * 0.85f - iconh) * 0.5f, iconw, iconh), boost.icon));
 		switch (data.type)
 		{
 		case Type.Use.BONUSBUDDY:
@@ -45,9 +45,9 @@ public class UseChallenge : Challenge
 			AddRobDescription(new Rect(back.x + back.width * 0.05f, back.y + back.height * 0.3f, back.width * 0.55f, back.height * 0.35f), data.description, boost.colidx);
 			break;
 		default:
-			AddPoeDescription(new Rect(back.x + back.width * 0.05f, back.y + back.height * 0.2f, back.width * 0.55f, Fonts.poeheight * (float)Fonts.MULTI.CHPOE), boost.title, boost.colidx);
-			AddRobDescription(new Rect(back.x + back.width * 0.05f, back.y + back.height * 0.2f + Fonts.poeheight * (float)Fonts.MULTI.CHPOE, back.width * 0.55f, back.height * 0.1f), data.description, boost.colidx);
-			ui.Add(new PoeText(new Rect(back.x + back.width * 0.05f, back.y + back.height * 0.3f + Fonts.poeheight * (float)Fonts.MULTI.CHPOE, back.width * 0.55f, Fonts.poeheight * 0.6f), "Red", 0.6f, 17));
+			AddPoeDescription(new Rect(back.x + back.width * 0.05f, back.y + back.height * 0.2f, back.width * 0.55f, Fonts.poeheight * Fonts.MULTI.CHPOE), boost.title, boost.colidx);
+			AddRobDescription(new Rect(back.x + back.width * 0.05f, back.y + back.height * 0.2f + Fonts.poeheight * Fonts.MULTI.CHPOE, back.width * 0.55f, back.height * 0.1f), data.description, boost.colidx);
+			ui.Add(new PoeText(new Rect(back.x + back.width * 0.05f, back.y + back.height * 0.3f + Fonts.poeheight * Fonts.MULTI.CHPOE, back.width * 0.55f, Fonts.poeheight * 0.6f), "Red", 0.6f, 17));
 			break;
 		}
 	}
