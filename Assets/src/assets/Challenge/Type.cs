@@ -4,9 +4,7 @@ public static class Type
 
 	public static string GetString(GameSaveData.ChallengeData data)
 	{
-		string str = Type.Category.names[data.category];
-		string str2 = Type.names[data.type];
-		string text = str + "_" + str2;
+		string text = Type.Category.names[data.category] + "_" + Type.names[data.type];
 		GameSaveData.NumericData numericData = data as GameSaveData.NumericData;
 		if (numericData != null)
 		{
