@@ -2,8 +2,8 @@ using UnityEngine;
 
 public class UseChallenge : Challenge
 {
-	public UseChallenge(GameSaveData.ChallengeData data, int idx, int id2)
-		: base(data, idx, id2)
+	public UseChallenge(GameSaveData.ChallengeData data, int idx, int gems)
+		: base(data, idx, gems)
 	{
 		Boost budd = Boost.budd;
 		float iconw = back.width * 0.35f;
