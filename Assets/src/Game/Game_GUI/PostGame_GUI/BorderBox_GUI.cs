@@ -30,7 +30,6 @@ public class BorderBox {
 	}
 	public void DrawOffset(float p){
 		float offs = area.width*(1-p);
-		Vector2 mid = midp; mid.x -= offs;
 		GUI.BeginGroup(new Rect(-offs,0,Screen.width,Screen.height));
 		foreach (Image img in parts){
 			img.Draw();

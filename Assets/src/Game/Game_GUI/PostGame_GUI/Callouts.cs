@@ -57,7 +57,7 @@ public class NoBoostsSaleCallout : Callout {
 		string p = Shop.GetItemPrice(id) > 0 ? Shop.Items.prices_by_name[id] : "$1.99";
 		float padding = rect.width * 0.03f;
 		button = new Button(new Rect(rect.x + rect.width*0.55f, rect.y+ rect.height* 0.6f, rect.width*0.45f - padding, rect.height*0.4f - padding), p, Device.iPad ? 0.5f : 0.7f, true);
-		(button as Button).SetToRoboto();
+		button.SetToRoboto();
 	}
 	override public void Draw(){
 		background.Draw();
@@ -109,7 +109,7 @@ public class NoBoostsCallout : Callout {
 		string p = Shop.GetItemPrice(id) > 0 ? Shop.Items.prices_by_name[id] : "$1.99";
 		float padding = rect.width * 0.03f;
 		button = new Button(new Rect(rect.x + rect.width*0.55f, rect.y+ rect.height* 0.6f, rect.width*0.45f - padding, rect.height*0.4f - padding), p, Device.iPad ? 0.5f : 0.7f, true);
-		(button as Button).SetToRoboto();
+		button.SetToRoboto();
 	}
 	override public void Draw(){
 		background.Draw();
@@ -138,7 +138,7 @@ public class SaleCallout : Callout {
 		string p = Shop.GetItemPrice(id) > 0 ? Shop.Items.prices_by_name[id] : "$"+cost+".99";
 		float padding = rect.width * 0.03f;
 		button = new Button(new Rect(rect.x + rect.width*0.55f, rect.y+ rect.height* 0.6f, rect.width*0.45f - padding, rect.height*0.4f - padding), p, Device.iPad ? 0.5f : 0.7f, true);
-		(button as Button).SetToRoboto();
+		button.SetToRoboto();
 		float h = rect.height*0.4f;
 		float w = h * image.width/image.height;
 		icon = new Image(new Rect(rect.x+(button.area.x-rect.x-w)*0.5f,rect.y+rect.height*0.54741377f,w,h),image);
@@ -180,7 +180,7 @@ public class GoGoldCallout : Callout {
 		string id = Shop.Items.names[30];
 		string p = Shop.GetItemPrice(id) > 0 ? Shop.Items.prices_by_name[id] : "$2.99";
 		button = new Button(new Rect(rect.x + rect.width*0.68f, rect.y+ rect.height* 0.6f, rect.width*0.32f - padding, rect.height*0.4f - padding), p, Device.iPad ? 0.35f : 0.45f, true);
-		(button as Button).SetToRoboto();
+		button.SetToRoboto();
 	}
 	override public void Draw(){
 		background.Draw();button.Draw(dow);
@@ -220,12 +220,12 @@ public class DoublerCallout : Callout {
 		string id = Shop.Items.names[0];
 		string p = Shop.GetItemPrice(id) > 0 ? Shop.Items.prices_by_name[id] : "$4.99";
 		button = new Button(new Rect(rect.x + rect.width*0.55f, rect.y+ rect.height* 0.6f, rect.width*0.45f - padding, rect.height*0.4f - padding), p, Device.iPad ? 0.5f : 0.7f, true);
-		(button as Button).SetToRoboto();
+		button.SetToRoboto();
 	}
 	void SetNewVal(int newval){
 		newval *=2;
 		string s = newval.ToString();
-		float sign = Fonts.poe.CalcSize(new GUIContent(s.ToString())).x * (Device.iPad ? 0.35f : 0.525f) * Fonts.ratio.x;
+		float sign = Fonts.poe.CalcSize(new GUIContent(s)).x * (Device.iPad ? 0.35f : 0.525f) * Fonts.ratio.x;
 		count = new PoeText(new Rect(area.x+area.width * 0.67f, area.y + area.height * 0.025f, sign, area.width * 0.14f), s, Device.iPad ? 0.35f : 0.525f, 6);
 		gem.rect.x = area.x+area.width * 0.67f + sign;
 	}

@@ -43,7 +43,7 @@ public class Helper {
 		hr.height -= tiprect.height;
 		hr.y += tiprect.height;
 		Material hand1 = new Material(Const.guitex);
-		hand1.color = new Color((float)(14)/255f, (float)(67)/255f, (float)(95)/255, 1);
+		hand1.color = new Color(14/255f, 67/255f, 95/255f, 1);
 		hand = new ImageAlpha8(hr, Images.Post.handnotip,hand1);
 		tip = new Image(tiprect, Images.Post.handtip);
 		float arrowheight = r.height*0.1f;
