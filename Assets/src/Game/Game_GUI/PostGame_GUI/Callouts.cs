@@ -199,14 +199,14 @@ public class DoublerCallout : Callout {
 		float border = Const.bordersize;
 		float h = rect.width*0.18410042f;
 		float sign = Fonts.poe.CalcSize(new GUIContent(c)).x * (Device.iPad ? 0.35f : 0.525f) * Fonts.ratio.x;
-		Rect tex = new Rect(rect.x+rect.width*0.05f, rect.y + rect.height * 0.1f, rect.width * 0.8f, rect.width * 0.2f);
+		Rect textrect = new Rect(rect.x+rect.width*0.05f, rect.y + rect.height * 0.1f, rect.width * 0.8f, rect.width * 0.2f);
 		Rect signrect = new Rect(rect.x+rect.width * 0.67f, rect.y + rect.height * 0.025f, sign, rect.width * 0.14f);
 		Rect r = new Rect(rect.x+rect.width * 0.67f + sign, rect.y + rect.height * 0.06f, rect.width * 0.13f, rect.width * 0.13f * 0.8757062f);
 		gem = new Image(r,Challenge.filled);
 		this.count = new PoeText(signrect,c, Device.iPad ? 0.35f : 0.525f, 6);
 		parts = new Image[]{
 			new Image(new Rect(rect.x, rect.y + rect.height - h, rect.width , h), Images.Pre.calloutgems),
-			new ImageAlpha8(tex, Images.Pre.callouttext, Const.GTdark),
+			new ImageAlpha8(textrect, Images.Pre.callouttext, Const.GTdark),
 			new ImageAlpha8(new Rect(rect.x, rect.y, border, border), BoostBox.ul, Const.GTbutton),
 			new ImageAlpha8(new Rect(rect.x + border, rect.y, rect.width-border*2, border), BoostBox.um, Const.GTbutton),
 			new ImageAlpha8(new Rect(rect.x, rect.y + border,  border, rect.height-border*2), BoostBox.ml, Const.GTbutton),

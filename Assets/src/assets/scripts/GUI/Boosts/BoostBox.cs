@@ -34,12 +34,12 @@ public class BoostBox
 			parts[8] = new ImageAlpha8(new Rect(rect.x, rect.y, rect.width * 0.25f, rect.width * 0.25f * 0.6825397f), ro, mat);
 		float x = rect.width * 0.035f;
 		float w = rect.width * 0.93f;
-		bs = rect.height * 0.125f;
-		buy1 = new BuyBoostButton(new Rect(rect.x + x, rect.y + rect.height - (bs + x) * 2, w, bs), "Buy 1", 3, b.colidx);
-		buy10 = new BuyBoostButton(new Rect(rect.x + x, rect.y + rect.height - bs - x, w, bs), "Buy 10", 20, b.colidx);
-		bs = rect.height * 0.35f;
-		w = bs * 0.94140625f;
-		icon = new BoostButton(new Rect(rect.x + (rect.width - w) * 0.5f, rect.y + rect.height * 0.065f, w, bs), b);
+		float buyh = rect.height * 0.125f;
+		buy1 = new BuyBoostButton(new Rect(rect.x + x, rect.y + rect.height - (buyh + x) * 2, w, buyh), "Buy 1", 3, b.colidx);
+		buy10 = new BuyBoostButton(new Rect(rect.x + x, rect.y + rect.height - buyh - x, w, buyh), "Buy 10", 20, b.colidx);
+		float iconh = rect.height * 0.35f;
+		w = iconh * 0.94140625f;
+		icon = new BoostButton(new Rect(rect.x + (rect.width - w) * 0.5f, rect.y + rect.height * 0.065f, w, iconh), b);
 		title = new PoeText(new Rect(rect.x, rect.y + rect.height * 0.41f, rect.width, Fonts.poeheight * 0.4f), b.title, 0.4f, 6);
 		description = new RobText(new Rect(rect.x + rect.width * 0.05f, rect.y + rect.height * 0.41f + Fonts.poeheight * 0.4f, rect.width * 0.9f, Fonts.poeheight * Fonts.MULTI.BOODESC * 2f), b.description, Fonts.MULTI.BOODESC, 6);
 	}
