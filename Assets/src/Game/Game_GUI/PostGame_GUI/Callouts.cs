@@ -162,7 +162,7 @@ public class ColorCallout : Callout {
 		float padding = rect.width * 0.03f;
 		button = new CostButton(new Rect(rect.x + rect.width*0.55f, rect.y+ rect.height* 0.6f, rect.width*0.45f - padding, rect.height*0.4f - padding), "15", "15", true);
 		(button as CostButton).title.col = 0;
-		(button as CostButton).title.tint = 24;
+		(button as CostButton).title.tint = Const.highlighted;
 	}
 	override public void Draw(){
 		background.Draw();button.Draw(dow);

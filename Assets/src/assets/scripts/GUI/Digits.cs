@@ -75,7 +75,7 @@ public class Digits : UI{
 	}
 	
 	public override void Draw(bool highlighted){
-		GUI.color = highlighted ? Const.colr[24] : Const.colr[0];
+		GUI.color = highlighted ? Const.colr[Const.highlighted] : Const.colr[0];
 		foreach(Image a in digits){
 			a.Draw();
 		}

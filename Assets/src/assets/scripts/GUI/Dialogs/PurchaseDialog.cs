@@ -43,7 +43,7 @@ public class ContinueArea
 		r2.x = r.x + r.width * 0.775f - r.height * 0.2f;
         button = new CostButton(r2, cost.ToString(), "99", true);
 		button.title.col = 0;
-		button.title.tint = 24;
+		button.title.tint = Const.highlighted;
 		over = new Button(new Rect(rect.x + rect.width * 0.73f, rect.y + rect.height * 0.1f, rect.width * 0.27f, rect.height * 0.8f), "Give up", 0.4f, true);
 	}
 	public int Check()
