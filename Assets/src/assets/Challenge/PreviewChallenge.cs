@@ -20,7 +20,7 @@ public class PreviewChallenge
 	public void Draw()
 	{
 		c.Draw();
-		GUI.color = new Color32(byte.MaxValue, byte.MaxValue, byte.MaxValue, 220);
+		GUI.color = new Color32(255, 255, 255, 220);
 		GUI.DrawTexture(c.back, Const.pixl, ScaleMode.StretchToFill);
 		GUI.color = Const.colr[0];
 		text.Draw();
