@@ -302,8 +302,8 @@ public static partial class DOW {
     public void Adjust () {
       this.scaled = this.unscaled;
 
-      this.scaled.width /= (float)(multi * ratio.x);
-      this.scaled.height /= (float)(multi * ratio.y);
+      this.scaled.width /= multi * ratio.x;
+      this.scaled.height /= multi * ratio.y;
 
       this.scaled.x -= (this.scaled.width - this.unscaled.width)*0.5f;
       this.scaled.y -= (this.scaled.height - this.unscaled.height)*0.5f;
@@ -311,14 +311,14 @@ public static partial class DOW {
 
     public override void Draw () {
       Matrix4x4 matrixBackup = GUI.matrix;
-      GUIUtility.ScaleAroundPivot((Vector2)(ratio * multi), midp);
+      GUIUtility.ScaleAroundPivot(ratio * multi, midp);
       GUI.Label(this.scaled, this.secure ? new string('•', this.val.Length): this.val, DOWText.styles[(this.is_clickable && this.dow) ? this.down_style_key : this.style_key]);
       GUI.matrix = matrixBackup;
     }
 
     public virtual void Draw (string text_override) {
       Matrix4x4 matrixBackup = GUI.matrix;
-      GUIUtility.ScaleAroundPivot((Vector2)(ratio * multi), midp);
+      GUIUtility.ScaleAroundPivot(ratio * multi, midp);
       GUI.Label(this.scaled, this.secure ? new string('•', text_override.Length) : text_override, DOWText.styles[(this.is_clickable && this.dow) ? this.down_style_key : this.style_key]);
       GUI.matrix = matrixBackup;
     }
@@ -888,7 +888,7 @@ public static partial class DOW {
     }
 
     public static Rect GetTallRect () {
-      float height = (float) Screen.height*0.95f;
+      float height = Screen.height*0.95f;
       float width = DOWPopup.GetPopupWidth();
       return new Rect((Screen.width-width)*0.5f, (Screen.height-height)*0.5f, width, height);
     }
@@ -908,7 +908,7 @@ public static partial class DOW {
     }
 
     public static Rect GetFatRect () {
-      float height = (float)Screen.height*0.95f;
+      float height = Screen.height*0.95f;
       float width = height*1.153846153846f;
 
       return new Rect((Screen.width-width)*0.5f, (Screen.height-height)*0.5f, width, height);
