@@ -24,7 +24,7 @@ public static partial class DOW {
       float left_padding = top_padding;
       Rect rect = new Rect(
         left_padding,
-        ((float)Screen.height*0.5f)-top_padding-size,
+        (Screen.height*0.5f)-top_padding-size,
         size,
         size
       );
