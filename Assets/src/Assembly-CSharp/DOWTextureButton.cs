@@ -295,8 +295,7 @@ public static partial class DOW {
     }
 
     public static Rect FromButtonRect (Rect button_rect) {
-      Rect temp = button_rect;
-      return temp;
+      return button_rect;
     }
 
     public void Adjust () {
