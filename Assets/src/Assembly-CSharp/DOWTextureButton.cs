@@ -278,19 +278,19 @@ public static partial class DOW {
       DOWText.AddNewStyle("green", style, new Color32(167, 195, 102, 255), 0.8f, TextAnchor.MiddleLeft);
       DOWText.AddNewStyle("red", style, new Color32(197, 28, 61, 255), 0.8f, TextAnchor.MiddleLeft);
 
-      GUIStyle style2 = new GUIStyle(style);
-      style2.font = Resources.Load("Fonts/Poetse", typeof(Font)) as Font;
-      DOWText.AddNewStyle("rush", style2, new Color32(255, 255, 255, 255), 0.4f, TextAnchor.MiddleCenter);
-      DOWText.AddNewStyle("rush_down", style2, new Color32(200, 200, 200, 255), 0.34f, TextAnchor.MiddleCenter);
+      GUIStyle rush_style = new GUIStyle(style);
+      rush_style.font = Resources.Load("Fonts/Poetse", typeof(Font)) as Font;
+      DOWText.AddNewStyle("rush", rush_style, new Color32(255, 255, 255, 255), 0.4f, TextAnchor.MiddleCenter);
+      DOWText.AddNewStyle("rush_down", rush_style, new Color32(200, 200, 200, 255), 0.34f, TextAnchor.MiddleCenter);
 
       DOWText.sizes = new Dictionary<string, Vector2>();
       GUIContent test_content = new GUIContent("A A");
       GUIContent test_content2 = new GUIContent("AA");
       foreach (KeyValuePair<string,GUIStyle> pair in DOWText.styles) {
         string key = pair.Key+"_ ";
-        Vector2 temp = pair.Value.CalcSize( test_content );
-        Vector2 temp2 = pair.Value.CalcSize( test_content2 );
-        DOWText.sizes[key] = new Vector2( (temp.x-temp2.x)*DOWText.ratio_f*DOWText.multis_by_style[pair.Key], temp.y );
+        Vector2 with_space = pair.Value.CalcSize( test_content );
+        Vector2 without_space = pair.Value.CalcSize( test_content2 );
+        DOWText.sizes[key] = new Vector2( (with_space.x-without_space.x)*DOWText.ratio_f*DOWText.multis_by_style[pair.Key], with_space.y );
       }
     }
 
@@ -354,18 +354,18 @@ public static partial class DOW {
       float og_width = DOWText.GetSize(regular_style_key, val, false);
       float og_height = DOWText.GetSize(regular_style_key, val, true);
 
-      Rect temp = new Rect(unscaled.x + (unscaled.width-og_width)*0.5f, unscaled.y + (unscaled.height-og_height)*0.5f, 0.0f, og_height);
+      Rect word_rect = new Rect(unscaled.x + (unscaled.width-og_width)*0.5f, unscaled.y + (unscaled.height-og_height)*0.5f, 0.0f, og_height);
 
       this.group = new DOWText[words.Length];
       for (int i = 0; i < words.Length; i++) {
         bool special = words[i].Equals(special_text);
         string style = special ? special_style_key : regular_style_key;
-        temp.width = DOWText.GetSize(style, words[i], false);
-        this.group[i] = new DOWText(temp, words[i], style, false);
+        word_rect.width = DOWText.GetSize(style, words[i], false);
+        this.group[i] = new DOWText(word_rect, words[i], style, false);
         if (special) {
-          this.group[i].SetClickable(temp);
+          this.group[i].SetClickable(word_rect);
         }
-        temp.x += temp.width + DOWText.GetSize(style, " ", false);
+        word_rect.x += word_rect.width + DOWText.GetSize(style, " ", false);
       }
     }
 
@@ -1037,14 +1037,14 @@ public static partial class DOW {
     }
 
     public void AddButtons (params string[] label_keys) {
-      float max_width = this.pad_x;
-      float width = label_keys.Length == 1 ? this.use_w : (this.use_w - (max_width*(label_keys.Length-1)))/label_keys.Length;
-      float og_x = this.use_x;
-      float og_y = this.use_y + this.use_h - this.button_h;
+      float gap = this.pad_x;
+      float width = label_keys.Length == 1 ? this.use_w : (this.use_w - (gap*(label_keys.Length-1)))/label_keys.Length;
+      float button_x = this.use_x;
+      float button_y = this.use_y + this.use_h - this.button_h;
       this.content_h -= this.button_h+this.pad_items;
       foreach (string label_key in label_keys) {
-        this.buttons.Add(label_key, new DOWButton(new Rect(og_x, og_y, width, this.button_h), DOWResources.messages[label_key], label_key));
-        og_x += max_width + width;
+        this.buttons.Add(label_key, new DOWButton(new Rect(button_x, button_y, width, this.button_h), DOWResources.messages[label_key], label_key));
+        button_x += gap + width;
       }
     }
 
@@ -1353,13 +1353,13 @@ public static partial class DOW {
     }
 
     public void Fade (float target_alpha, Action success_callback = null) {
-      Color temp = this.color;
-      temp.a = target_alpha;
+      Color target_color = this.color;
+      target_color.a = target_alpha;
 
       if (HOTween.IsTweening(this)) {
         HOTween.Kill(this);
       }
-      HOTween.To(this, 1.0f, new TweenParms().Prop("color", temp).Ease(EaseType.EaseOutExpo).OnComplete(() => {
+      HOTween.To(this, 1.0f, new TweenParms().Prop("color", target_color).Ease(EaseType.EaseOutExpo).OnComplete(() => {
         if (success_callback != null) {
           success_callback();
         }
