@@ -662,7 +662,7 @@ public static class Account
         {
             Account.SetLogin(Account.temp_data);
 
-            ZenmeRix.GameData user_data = new ZenmeRix.GameData(parameters["hashtable"] as Hashtable);
+            new ZenmeRix.GameData(parameters["hashtable"] as Hashtable);
             DOW.DOWPopup.SetActivePopup("welcome_back", "login");
         }
     }
@@ -770,8 +770,7 @@ public static class Account
 
     public static void LoadOldGamecircleData()
     {
-        GameObject gameObject = new GameObject();
-        gameObject.AddComponent<GameCircleManager>();
+        new GameObject().AddComponent<GameCircleManager>();
 
 
         AGSClient.ServiceReadyEvent += delegate () {
