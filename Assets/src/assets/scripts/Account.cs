@@ -710,7 +710,7 @@ public static class Account
 
     static Hashtable TryToGetUnencryptedStatsData()
     {
-        SaveDataStats[] stats = new SaveDataStats[]{
+        SaveDataStats[] unencrypted_stats = new SaveDataStats[]{
             new SaveDataStats(""),
             new SaveDataStats("CAS5_"),
             new SaveDataStats("CAS10_"),
@@ -721,10 +721,10 @@ public static class Account
 
         for (int i = 0; i < Account.stats_keys.Length; i++)
         {
-            ht.Add(Account.stats_keys[i] + "HIGHSCORE", stats[i].highscore);
-            ht.Add(Account.stats_keys[i] + "WORDS", stats[i].words);
-            ht.Add(Account.stats_keys[i] + "LONGEST", stats[i].longest);
-            ht.Add(Account.stats_keys[i] + "FINISHED", stats[i].finished);
+            ht.Add(Account.stats_keys[i] + "HIGHSCORE", unencrypted_stats[i].highscore);
+            ht.Add(Account.stats_keys[i] + "WORDS", unencrypted_stats[i].words);
+            ht.Add(Account.stats_keys[i] + "LONGEST", unencrypted_stats[i].longest);
+            ht.Add(Account.stats_keys[i] + "FINISHED", unencrypted_stats[i].finished);
         }
 
         return ht;
