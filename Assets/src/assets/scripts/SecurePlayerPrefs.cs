@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using UnityEngine;
 
-// The game's prefs over PlayerPrefs, each value plainly under its own key (nothing is encrypted in this rebuild).
+// The game's prefs over PlayerPrefs, each value plainly under its own key (nothing is encrypted).
 // The *Offline setters keep a value on this device; the other setters also send it to the player's ZenmeRix account when logged in.
 public static class SecurePlayerPrefs
 {
@@ -37,7 +37,7 @@ public static class SecurePlayerPrefs
 		return HasKey(key) ? GetString(key) : defaultValue;
 	}
 
-	// encrypted: how the original stored the value; here every value is plain, so it reads the same
+	// encrypted: kept for callers; every value is stored plain, so it reads the same
 	public static string GetString(string key, bool encrypted)
 	{
 		return GetString(key);
