@@ -271,7 +271,7 @@ public class DOWPleaseWait : DOW.DOWPopup {
     return new DOWPleaseWait(GetMiniRect(), mode);
   }
 
-  //finding networks: the ZenmeRix stand-in answers in process, so the connection is there at once
+  //finding networks: ZenmeRix answers in process, so the connection is there at once
   public override void SetActive () {
     if (this.key == "finding_networks") {
       Connectivity.status = Connectivity.STATUS.ONLINE;
