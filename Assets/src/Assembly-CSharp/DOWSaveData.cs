@@ -32,8 +32,8 @@ public static partial class DOW {
       this.box = new DOWBorderBox(rect, "borderbox", 0.02f);
 
       float male_padding = rect.height*0.03f;
-      float g_y = boost_rect.yMax + male_padding;
-      this.button = new DOWButton(new Rect(rect.x + male_padding, g_y, rect.width-(male_padding*2), rect.y + rect.height - g_y - male_padding ), "SAVE "+idx, "conflict_popup_button_save_"+idx);
+      float button_y = boost_rect.yMax + male_padding;
+      this.button = new DOWButton(new Rect(rect.x + male_padding, button_y, rect.width-(male_padding*2), rect.y + rect.height - button_y - male_padding ), "SAVE "+idx, "conflict_popup_button_save_"+idx);
       this.button.text.multi *= 0.85f;
 
       float small_boost_size = rect.width*0.75f;
