@@ -204,7 +204,7 @@ public class AccountTests
 		LogIn("finn", "pw");
 		Assert.True(Play.Shows("Welcome Back!"));
 		Press("ALL DONE");
-		// issue 14: the account's colour and challenges at once
+		// The account's colour and challenges at once
 		Press("Game/Back");
 		Press("Colors");
 		Play.Do("wait 1");
@@ -255,10 +255,10 @@ public class AccountTests
 		OpenLogIn();
 		LogIn("hal", "pw");
 		Assert.True(Play.Shows("You Have Two Save Files!"));
-		// issue 14: both saves show their date, this device's its last sync
+		// Both saves show their date, this device's its last sync
 		Assert.Equal(2, Regex.Matches(Play.Screen(), "text \"[^\"]*\\d:\\d\\d:\\d\\d[^\"]*\" at").Count);
 		Press("SAVE 1");
-		// issue 14: the account's challenges at once, not this device's
+		// The account's challenges at once, not this device's
 		ToReady();
 		Assert.True(Play.Shows("Bonus Buddy"));
 		Press("Back");

@@ -1,4 +1,4 @@
-// Rush mode played through the host from a new user's start (issue 6; the word/non-word test of issue 5).
+// Rush mode played through the host from a new user's start.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -120,7 +120,7 @@ public class RushTests
 		ToBoard();
 		Assert.True(Play.Shows("Bonus:"));
 		string[] words = Board.Words();
-		// issue 5: a word of the board's list is scored, a string that is no word is refused
+		// A word of the board's list is scored, a string that is no word is refused
 		string word = Spellable().First(w => w.Length == 4);
 		Board.Drag(word);
 		Assert.Equal(new[] { word }, Found());

@@ -49,7 +49,7 @@ public class TutorialTests
 		Drag(0, 5, 6, 10, 5, 9, 4);
 		Assert.True(Play.Shows("Swipe to spell AJAR"));
 		int before = Score();
-		// issue 13: x2 on A (passed twice) and x4 on J make AJAR 16 times a 4-letter word such as RUSH
+		// x2 on A (passed twice) and x4 on J make AJAR 16 times a 4-letter word such as RUSH
 		Drag(5, 0, 5, 9);
 		Assert.Equal(16 * rush, Score() - before);
 		Drag(12, 8, 3, 8, 7, 2);
